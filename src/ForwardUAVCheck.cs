@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class ForwardUAVCheck : MonoBehaviour
+{
+    public Transform UavCameraTr;
+    private bool isHit;
+    private RaycastHit hit;
+    public float Dis = 15;
+    void Start()
+    {
+    }
+    void Update()
+    {
+        // The ray is cast along the drone camera's facing rather than this object's own, up to 15
+        // units by default, against the same three layers.
+        isHit = Physics.Raycast(transform.position, UavCameraTr.forward, out hit, Dis, LayerMask.GetMask(new string[] { "modelname" }) | LayerMask.GetMask(new string[] { "light" }) | LayerMask.GetMask(new string[] { "pickup" }));
+        Debug.DrawLine(transform.position, transform.position + UavCameraTr.forward * Dis, Color.green);
+    }
+    public RaycastHit HitInfo
+    {
+        get
+        {
+            return hit;
+        }
+    }
+    public string HitName
+    {
+        get
+        {
+            // HitName is null on a miss, or when the hit object has no CheckName component.
+            if (Hit && hit.transform != null)
+            {
+                var _scp = hit.transform.GetComponent<CheckName>();
+                if (_scp == null)
+                {
+                    return null;
+                }
+                return _scp.NowName;
+            }
+            else return null;
+        }
+    }
+    public bool Hit
+    {
+        get
+        {
+            return isHit;
+        }
+    }
+}

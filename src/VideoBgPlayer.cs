@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.Video;
+using UnityEngine.UI;
+
+public class VideoBgPlayer : MonoBehaviour
+{
+    public VideoPlayer Player;
+    public RawImage ShowRawImage;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        // One fixed 1920x1080 texture is shared by the player's output and the RawImage.
+        var render = new RenderTexture(1920, 1080, 24, RenderTextureFormat.ARGB32);
+        ShowRawImage.texture = render;
+        Player.targetTexture = render;
+        Player.isLooping = true;
+        Player.Play();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}
