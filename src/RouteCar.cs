@@ -339,6 +339,11 @@ public class RouteCar : MonoBehaviour
         }
     }
 
+    public void SetSendMsgCallBack(Action<string> callback)
+    {
+        m_sendMsgCallBack = callback;
+    }
+
     public void SendMsg(string msg)
     {
         if (m_sendMsgCallBack != null)

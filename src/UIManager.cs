@@ -20,6 +20,11 @@ public class UIManager : SingletonMono<UIManager>
     private UIID curOpenViewID = UIID.None;
 
     private Stack<UIID> uiCloseStackIds = new Stack<UIID>();
+    protected override void Awake()
+    {
+        base.Awake();
+        Init();
+    }
     private void Start()
     {
         
@@ -234,9 +239,11 @@ public class UIManager : SingletonMono<UIManager>
     /// </summary>
     void RegisterController()
     {
+        controllerDic[UIID.EditorUI] = new BaseController();
     }
     void RegisterModel()
     {
+        modelDic[UIID.EditorUI] = new BaseModle();
         
     }
     //使用前提条件，需要提前注册

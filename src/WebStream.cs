@@ -18,7 +18,7 @@ public class WebStream : MonoBehaviour
     /// The same 90000-byte buffer is handed to every CustomWebRequest this component creates.
     /// </summary>
     private byte[] bytes = new byte[90000];
-    string url = "http://192.168.4.1/";
+    public string url = "http://192.168.4.1/";
     // Start is called before the first frame update
     void Start()
     {

@@ -1,0 +1,213 @@
+// Stand-in for Unity's Transform and RectTransform (UnityEngine): a real parent/child hierarchy
+// with local position, rotation and scale, and the world values derived from them.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space { World, Self }
+
+    public class Transform : Component, IEnumerable
+    {
+        [NonSerialized] internal Transform m_Parent;
+        [NonSerialized] internal List<Transform> m_Children = new List<Transform>();
+        [NonSerialized] Vector3 m_LocalPosition;
+        [NonSerialized] Quaternion m_LocalRotation = Quaternion.identity;
+        [NonSerialized] Vector3 m_LocalScale = Vector3.one;
+
+        public Transform parent
+        {
+            get { return m_Parent; }
+            set { SetParent(value); }
+        }
+
+        public Transform root => m_Parent == null ? this : m_Parent.root;
+        public int childCount => m_Children.Count;
+        public Transform GetChild(int index) => m_Children[index];
+        public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
+
+        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
+        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
+        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
+        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+
+        public Vector3 position
+        {
+            get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+            set { localPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+            set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+        }
+
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
+
+        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.LookRotation(forward, value); } }
+        public Vector3 right => rotation * Vector3.right;
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 local = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
+            return m_Parent == null ? local : m_Parent.TransformPoint(local);
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 inParent = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
+            Vector3 v = Quaternion.Inverse(m_LocalRotation) * (inParent - m_LocalPosition);
+            return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
+        }
+
+        static float Div(float a, float b) => b == 0 ? 0 : a / b;
+
+        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
+        public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
+
+        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
+
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
+            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
+
+        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q; else rotation = q * rotation;
+        }
+        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
+        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
+        {
+            if (relativeTo == Space.Self) localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
+            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+        }
+
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
+        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
+        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 d = worldPosition - position;
+            if (d.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(d, worldUp);
+        }
+
+        public void SetParent(Transform p) => SetParent(p, true);
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == this || p != null && p.IsChildOf(this))
+            {
+                return;
+            }
+            Vector3 pos = position, scale = lossyScale;
+            Quaternion rot = rotation;
+            Engine.ChangeActive(gameObject, () =>
+            {
+                m_Parent?.m_Children.Remove(this);
+                m_Parent = p;
+                p?.m_Children.Add(this);
+            });
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+                localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+        }
+
+        public bool IsChildOf(Transform p)
+        {
+            for (Transform t = this; t != null; t = t.m_Parent)
+            {
+                if (t == p) return true;
+            }
+            return false;
+        }
+
+        public Transform Find(string path)
+        {
+            Transform t = this;
+            foreach (string part in path.Split('/'))
+            {
+                t = t.m_Children.Find(c => c.name == part);
+                if (t == null) return null;
+            }
+            return t;
+        }
+
+        public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
+        public void SetSiblingIndex(int index)
+        {
+            if (m_Parent == null) return;
+            m_Parent.m_Children.Remove(this);
+            m_Parent.m_Children.Insert(Mathf.Clamp(index, 0, m_Parent.m_Children.Count), this);
+        }
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+        public void DetachChildren()
+        {
+            foreach (var c in m_Children.ToArray()) c.SetParent(null);
+        }
+
+        // Moves the hierarchy and pose of the transform this one replaces (AddComponent<RectTransform>).
+        internal void TakeOver(Transform old)
+        {
+            m_LocalPosition = old.m_LocalPosition;
+            m_LocalRotation = old.m_LocalRotation;
+            m_LocalScale = old.m_LocalScale;
+            m_Parent = old.m_Parent;
+            m_Children = old.m_Children;
+            foreach (var c in m_Children) c.m_Parent = this;
+            if (m_Parent != null) m_Parent.m_Children[m_Parent.m_Children.IndexOf(old)] = this;
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta = new Vector2(100, 100);
+
+        public Vector2 anchoredPosition
+        {
+            get { return localPosition; }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+
+        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
+
+        public Rect rect
+        {
+            get
+            {
+                Vector2 parentSize = parent is RectTransform p ? p.rect.size : new Vector2(Screen.width, Screen.height);
+                float w = sizeDelta.x + (anchorMax.x - anchorMin.x) * parentSize.x;
+                float h = sizeDelta.y + (anchorMax.y - anchorMin.y) * parentSize.y;
+                return new Rect(-pivot.x * w, -pivot.y * h, w, h);
+            }
+        }
+
+        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
+        {
+            if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size;
+        }
+
+        public enum Axis { Horizontal, Vertical }
+    }
+}
