@@ -209,12 +209,12 @@ public class UAVController : MonoBehaviour
     
     /// <summary>
     /// Returns false during take-off or in an unknown state. When landed, it takes off and applies
-    /// the forces after 1.9 s. When flying, the coroutine applies them. A new call cancels a
+    /// the forces after 1.9 s. When flying, the coroutine applies them. A new call in flight cancels a
     /// pending one, so only the latest forces take effect.
     /// </summary>
     public bool SetUavForce(float updownF,float forwardbackF,float lrForce)
     {
-        if(_delayFlyIE != null)
+        if(_delayFlyIE != null && flyState != 1)
         {
             StopCoroutine(_delayFlyIE);
             _delayFlyIE = null;

@@ -36,6 +36,7 @@ namespace BestHTTP.SocketIO
         readonly SocketIOClient.SocketIO m_client;
         readonly ConcurrentQueue<Action> m_received = new ConcurrentQueue<Action>();
         Task m_sending;
+        readonly TaskCompletionSource<bool> m_connected = new TaskCompletionSource<bool>();
         bool m_closed;
 
         public Socket Socket { get; private set; }
@@ -55,12 +56,14 @@ namespace BestHTTP.SocketIO
                 var packet = new Packet(name, response.ToString());
                 m_received.Enqueue(() => Socket.Dispatch(packet, args));
             });
+            m_client.OnConnected += (s, e) => m_connected.TrySetResult(true);
             m_client.OnConnected += (s, e) => m_received.Enqueue(() => Socket.Dispatch(new Packet("connect", "[]")));
             m_client.OnDisconnected += (s, reason) => m_received.Enqueue(() => Socket.Dispatch(new Packet("disconnect", "[]"), reason));
             m_client.OnError += (s, error) => m_received.Enqueue(() => Socket.Dispatch(new Packet("error", "[]"), error));
             UnityEngine.Engine.FrameUpdate += OnFrame;
-            // Sends wait for the connection and leave in the order they were made.
-            m_sending = m_client.ConnectAsync();
+            // Sends wait for the connection (ConnectAsync can end before it) and leave in the order they were made.
+            m_client.ConnectAsync();
+            m_sending = m_connected.Task;
             Socket.Sender = (name, args) => Then(() => m_client.EmitAsync(name, args));
         }
 
@@ -68,6 +71,7 @@ namespace BestHTTP.SocketIO
         {
             if (m_closed) return;
             m_closed = true;
+            m_connected.TrySetResult(false);
             UnityEngine.Engine.FrameUpdate -= OnFrame;
             Then(async () => { await m_client.DisconnectAsync(); m_client.Dispose(); });
         }

@@ -245,7 +245,9 @@ namespace UnityEngine
             p.SetValue(c, value.ToObject(p.PropertyType));
         }
 
-        static Type FindType(string name) =>
+        // Each name is looked up once: scanning every loaded type for each component is slow.
+        static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
+        static Type FindType(string name) => s_Types.TryGetValue(name, out var found) ? found : s_Types[name] =
             AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
                 .Where(t => typeof(Component).IsAssignableFrom(t))
                 .FirstOrDefault(t => t.Name == name) ?? throw new UnityException("No component type " + name);

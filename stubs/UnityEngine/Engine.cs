@@ -481,7 +481,8 @@ namespace UnityEngine
                 {
                     w.m_Until = Time.time + w.m_Seconds;
                 }
-                r.Wait = y;
+                // Anything else, such as `yield return 0`, waits one frame as null does.
+                r.Wait = y is YieldInstruction || y is CustomYieldInstruction ? y : null;
                 return;
             }
             r.Handle.m_Done = true;

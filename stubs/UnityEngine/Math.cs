@@ -283,7 +283,7 @@ namespace UnityEngine
     {
         static readonly System.Random s_Random = new System.Random();
         public static float Range(float min, float max) => min + (float)s_Random.NextDouble() * (max - min);
-        public static int Range(int min, int max) => max <= min ? min : s_Random.Next(min, max);
+        public static int Range(int min, int max) => max < min ? s_Random.Next(max + 1, min + 1) : max == min ? min : s_Random.Next(min, max);
         public static float value => (float)s_Random.NextDouble();
     }
 }
