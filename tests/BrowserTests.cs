@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using ZenFulcrum.EmbeddedBrowser;
@@ -16,7 +15,7 @@ public class BrowserTests : SceneTest
         var go = new GameObject("Browser");
         m_Browser = go.AddComponent<Browser>();
         var manager = go.AddComponent<BrowserManager>();
-        typeof(BrowserManager).GetField("browser", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, m_Browser);
+        PrivateField<BrowserManager>("browser").SetValue(manager, m_Browser);
         return manager;
     }
 

@@ -3,8 +3,6 @@ using Xunit;
 
 public class CameraToolTests : SceneTest
 {
-    static void Near(Vector3 a, Vector3 b, float tol = 1e-3f) => Assert.True((a - b).magnitude < tol, a + " != " + b);
-
     static DragRouteAround Rig()
     {
         var d = new GameObject("drag").AddComponent<DragRouteAround>();
@@ -29,27 +27,18 @@ public class CameraToolTests : SceneTest
         }
     }
 
-    static void Click(Vector3 at)
-    {
-        Input.mousePosition = at;
-        Input.SetMouseButton(0, true);
-        Engine.Step();
-        Input.SetMouseButton(0, false);
-        Engine.Step();
-    }
-
     [Fact]
     public void RightDragOrbitsMiddleDragPansAndTheWheelZoomsWithTheirCursors()
     {
         var d = Rig();
         Transform rig = d.RouteTr;
-        rig.position = new Vector3(0, 0, -10);
+        rig.position = V(0, 0, -10);
         Assert.Same(d.CommonCursorTex, Cursor.current);
         Input.SetMouseButton(1, true);
         Engine.Step();
         Assert.Same(d.RightCursorTex, Cursor.current);
-        Drag(new Vector3(10, 0), 5);
-        Near(Quaternion.Euler(0, 20, 0) * new Vector3(0, 0, -10), rig.position);
+        Drag(V(10, 0), 5);
+        Near(Quaternion.Euler(0, 20, 0) * V(0, 0, -10), rig.position);
         Assert.Equal(20, rig.eulerAngles.y, 2);
         Input.SetMouseButton(1, false);
         Engine.Step();
@@ -59,7 +48,7 @@ public class CameraToolTests : SceneTest
         Input.SetMouseButton(2, true);
         Engine.Step();
         Assert.Same(d.MoveCursorTex, Cursor.current);
-        Drag(new Vector3(10, 0), 1);
+        Drag(V(10, 0), 1);
         Near(from + left, rig.position);
         Input.SetMouseButton(2, false);
         Engine.Step();
@@ -79,11 +68,11 @@ public class CameraToolTests : SceneTest
         Transform rig = d.RouteTr;
         Input.SetMouseButton(1, true);
         Engine.Step();
-        Drag(new Vector3(0, 10), 3);
+        Drag(V(0, 10), 3);
         Assert.Equal(0, rig.localEulerAngles.x, 2);
-        Drag(new Vector3(0, -10), 30);
+        Drag(V(0, -10), 30);
         Assert.Equal(88, rig.localEulerAngles.x, 1);
-        Drag(new Vector3(0, 10), 1);
+        Drag(V(0, 10), 1);
         Assert.Equal(84, rig.localEulerAngles.x, 1);
 
         Input.SetAxis("Mouse ScrollWheel", -1);
@@ -103,15 +92,15 @@ public class CameraToolTests : SceneTest
         GameObject deleted = null;
         s.Init(cam, "obstacle", g => deleted = g);
         var ground = new GameObject("stage", typeof(BoxCollider)) { layer = LayerMask.NameToLayer("checktrack") };
-        ground.transform.position = new Vector3(3, 0.5f, 0);
-        ground.transform.localScale = new Vector3(2, 1, 4);
+        ground.transform.position = V(3, 0.5f, 0);
+        ground.transform.localScale = V(2, 1, 4);
         Engine.Step();
 
         Click(cam.WorldToScreenPoint(Vector3.zero));
         Assert.Same(obj.transform, DragRouteAround.I.TargetTr);
-        Input.mousePosition = cam.WorldToScreenPoint(new Vector3(3, 0, 0));
+        Input.mousePosition = cam.WorldToScreenPoint(V(3, 0, 0));
         Engine.Step();
-        Near(new Vector3(3, 1, 0), obj.transform.position);
+        Near(V(3, 1, 0), obj.transform.position);
         Input.SetKey(KeyCode.RightArrow, true);
         Input.SetKey(KeyCode.UpArrow, true);
         Engine.Run(1);
@@ -126,7 +115,7 @@ public class CameraToolTests : SceneTest
         PltManager.I.IsRun = true;
         Vector3 at = obj.transform.position;
         Click(cam.WorldToScreenPoint(at));
-        Drag(new Vector3(50, 0), 2);
+        Drag(V(50, 0), 2);
         Near(at, obj.transform.position);
     }
 
@@ -154,10 +143,10 @@ public class CameraToolTests : SceneTest
         var body = new GameObject("model").AddComponent<Rigidbody>();
         body.useGravity = false;
         new GameObject("test").AddComponent<TestModelMgr>().target = body;
-        Click(new Vector3(500, 300));
+        Click(V(500, 300));
         Engine.Run(1);
         Near(Vector3.zero, body.transform.position);
-        Click(new Vector3(50, Screen.height - 25));
+        Click(V(50, Screen.height - 25));
         Engine.Run(1);
         Assert.InRange(body.transform.position.x, -0.25f, -0.15f);
     }

@@ -4,52 +4,6 @@ using Xunit;
 
 public class CarTests : SceneTest
 {
-    internal static Vector3 V(float x, float y = 0, float z = 0) => new Vector3(x, y, z);
-
-    internal static T Part<T>(Transform parent, Vector3 at, string layer = "Default") where T : Component
-    {
-        var o = new GameObject(typeof(T).Name) { layer = LayerMask.NameToLayer(layer) };
-        o.transform.SetParent(parent, false);
-        o.transform.localPosition = at;
-        return o.AddComponent<T>();
-    }
-
-    /// <summary>A car as the scene holds it, its parts set before it wakes.</summary>
-    internal static RouteCar Car(float z = 0)
-    {
-        var g = new GameObject("car");
-        g.SetActive(false);
-        g.transform.position = V(0, 0, z);
-        g.AddComponent<Rigidbody>();
-        var c = g.AddComponent<RouteCar>();
-        var t = g.transform;
-        Part<BoxCollider>(t, V(0), "car");
-        c.LeftWheelCollider = Part<WheelCollider>(t, V(-1));
-        c.RightWheelCollider = Part<WheelCollider>(t, V(1));
-        c.LeftCCheck = Part<AICameraCheck>(t, V(-1, 0, 1));
-        c.RightCCheck = Part<AICameraCheck>(t, V(1, 0, 1));
-        c.GrayCheckArry = new GrayCheck[5];
-        for (int i = 0; i < 5; i++) c.GrayCheckArry[i] = Part<GrayCheck>(t, V(i * 0.5f - 1, 0, 1));
-        c.ForwardCheckArry = new[] { Part<ForwardCheck>(t, V(0, 0, 1)) };
-        c.ForwardCheckArry[0].CarTr = t;
-        c.WaterCheck = Part<WaterCheck>(t, V(0));
-        c.WaterCheck.InTrArry = new[] { c.WaterCheck.transform };
-        c.L_MeshTrs = c.R_MeshTrs = new Transform[0];
-        c.UpAndDownPowerPointTr = t;
-        c.CarCamera = Part<Camera>(t, V(0));
-        c.HotTip = Part<Animation>(t, V(0)).gameObject;
-        g.SetActive(true);
-        return c;
-    }
-
-    internal static GameObject Block(Vector3 at, Vector3 size, string layer)
-    {
-        var g = new GameObject(layer, typeof(BoxCollider)) { layer = LayerMask.NameToLayer(layer) };
-        g.transform.position = at;
-        g.GetComponent<BoxCollider>().size = size;
-        return g;
-    }
-
     [Fact]
     public void RunningCarTurnsItsPowersIntoWheelTorques()
     {
@@ -75,7 +29,7 @@ public class CarTests : SceneTest
         Assert.Equal(Vector3.zero, car.NowRg.angularVelocity);
         car.transform.eulerAngles = V(10, 30, 5);
         car.StopCar();
-        Assert.True(Vector3.Distance(V(0, 30), car.transform.eulerAngles) < 1e-3f);
+        Near(V(0, 30), car.transform.eulerAngles);
         Assert.True(car.NowRg.isKinematic);
         Assert.Equal(10, car.LeftWheelCollider.brakeTorque);
         string msg = null;
@@ -163,31 +117,23 @@ public class CarTests : SceneTest
         car.SetSelectModelCallBack(picks.Add);
         Block(V(0, 0, 0), V(100, 1, 100), "checktrack");
         Engine.Step();
-        void Click(Vector3 at)
-        {
-            Input.mousePosition = cam.WorldToScreenPoint(at);
-            Input.SetMouseButton(0, true);
-            Engine.Step();
-            Input.SetMouseButton(0, false);
-            Engine.Step();
-        }
-        Click(V(0));
+        Click(cam.WorldToScreenPoint(V(0)));
         Assert.True(car.SelectedCar);
         Assert.Equal(car.transform, DragRouteAround.I.TargetTr);
         Assert.Equal(0.5f, car.transform.position.y, 3);
         Input.mousePosition = cam.WorldToScreenPoint(V(3, 0.5f));
         Engine.Step();
-        Assert.True(Vector3.Distance(V(3, 0.5f), car.transform.position) < 0.01f);
+        Near(V(3, 0.5f), car.transform.position, 0.01f);
         Input.SetKey(KeyCode.RightArrow, true);
         Engine.Run(0.5f);
         Assert.Equal(10, car.transform.eulerAngles.y, 1);
-        Click(car.transform.position);
+        Click(cam.WorldToScreenPoint(car.transform.position));
         Assert.False(car.SelectedCar);
         PltManager.I.IsRun = true;
-        Click(car.transform.position);
+        Click(cam.WorldToScreenPoint(car.transform.position));
         PltManager.I.IsRun = false;
         car.StartFMoveCar();
-        Click(car.transform.position);
+        Click(cam.WorldToScreenPoint(car.transform.position));
         Assert.False(car.SelectedCar);
         Assert.Equal(new[] { 1, 0 }, picks);
     }

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
-using static CarTests;
 
 public class CheckpointTests : SceneTest
 {
@@ -289,11 +287,10 @@ public class CheckpointTests : SceneTest
         l.RedObj = new GameObject("red");
         l.GreenObj = new GameObject("green");
         l.YellowObj = new GameObject("yellow");
-        float F(string f) => (float)typeof(TrafficLightsCrossScoreCheck).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(l);
+        float F(string f) => (float)PrivateField<TrafficLightsCrossScoreCheck>(f).GetValue(l);
         void Clock(float seconds)
         {
-            typeof(TrafficLightsCrossScoreCheck).GetField("m_StartTime", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(l, Time.realtimeSinceStartup - seconds);
+            PrivateField<TrafficLightsCrossScoreCheck>("m_StartTime").SetValue(l, Time.realtimeSinceStartup - seconds);
             Engine.Step();
         }
         Engine.Step();

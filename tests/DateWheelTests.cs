@@ -36,9 +36,9 @@ public class DateWheelTests : SceneTest
         for (int i = 0; i < times; i++)
         {
             Input.mousePosition = Vector3.zero;
-            EventSystem.Pointer(w.gameObject, PointerAction.BeginDrag, new PointerEventData(null));
-            Input.mousePosition = new Vector3(0, dy);
-            EventSystem.Pointer(w.gameObject, PointerAction.Drag, new PointerEventData(null));
+            Pointer(w, PointerAction.BeginDrag);
+            Input.mousePosition = V(0, dy);
+            Pointer(w, PointerAction.Drag);
         }
     }
 

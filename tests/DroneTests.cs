@@ -5,16 +5,6 @@ using Xunit;
 
 public class DroneTests : SceneTest
 {
-    static void Near(Vector3 a, Vector3 b) => Assert.True((a - b).magnitude < 1e-3f, a + " != " + b);
-
-    static Transform Child(Component parent, string name, Vector3 pos)
-    {
-        var t = new GameObject(name).transform;
-        t.SetParent(parent.transform, false);
-        t.localPosition = pos;
-        return t;
-    }
-
     static UAVController Drone(Transform home, Vector3 pos)
     {
         var go = new GameObject("uav") { layer = LayerMask.NameToLayer("stuff") };
@@ -26,8 +16,8 @@ public class DroneTests : SceneTest
         u.Rg = go.AddComponent<Rigidbody>();
         u.Rg.isKinematic = true;
         u.UavBoxCollider = go.AddComponent<BoxCollider>();
-        u.ShootTr = Child(u, "shoot", Vector3.zero);
-        u.LightingCamera = Child(u, "cam", Vector3.zero).gameObject.AddComponent<Camera>();
+        u.ShootTr = Child<Transform>(u, "shoot");
+        u.LightingCamera = Child<Camera>(u, "cam");
         return u;
     }
 
@@ -36,7 +26,7 @@ public class DroneTests : SceneTest
     {
         Program.Start();
         var home = new GameObject("home").transform;
-        var u = Drone(home, new Vector3(1, 0, 10));
+        var u = Drone(home, V(1, 0, 10));
         Engine.Step();
         int calls = 0;
         u.SetUavCallBack(() => calls++);
@@ -55,7 +45,7 @@ public class DroneTests : SceneTest
         Assert.True(u.SetUavAngleSpeed(10));
         Assert.Equal(Mathf.RoundToInt((Time.fixedTime - fixedBefore) / Time.fixedDeltaTime), calls);
 
-        var label = Camera.main.transform.Find("Canvas/ShowTextRoot").GetChild(0).GetComponent<Text>();
+        var label = LabelRoot().GetChild(0).GetComponent<Text>();
         u.SetLightingNum(7);
         Engine.Step();
         Assert.Equal("7", label.text);
@@ -63,7 +53,7 @@ public class DroneTests : SceneTest
 
         u.ResetUav();
         Assert.Same(home, u.transform.parent);
-        Near(new Vector3(1, 0, 10), u.transform.localPosition);
+        Near(V(1, 0, 10), u.transform.localPosition);
         Assert.True(u.Rg.isKinematic);
         Assert.Equal(0, u.flyState);
     }
@@ -124,18 +114,9 @@ public class DroneTests : SceneTest
     public void UavPosIsInTenthsOfTheGroupTruncatedTowardZero()
     {
         var group = new GameObject("group").transform;
-        group.position = new Vector3(1, 1, 1);
-        var u = Drone(null, new Vector3(2.27f, 0.96f, 0.65f));
+        group.position = V(1, 1, 1);
+        var u = Drone(null, V(2.27f, 0.96f, 0.65f));
         Assert.Equal(new[] { 12, 0, -3 }, u.GetUavPos(group));
-    }
-
-    static void Click(Vector3 at)
-    {
-        Input.mousePosition = at;
-        Input.SetMouseButton(0, true);
-        Engine.Step();
-        Input.SetMouseButton(0, false);
-        Engine.Step();
     }
 
     [Fact]
@@ -158,9 +139,9 @@ public class DroneTests : SceneTest
         Assert.True(u.SelectedUav);
         Assert.Equal(1, picked);
         Assert.Same(u.transform, DragRouteAround.I.TargetTr);
-        Input.mousePosition = cam.WorldToScreenPoint(new Vector3(3, 0, 0));
+        Input.mousePosition = cam.WorldToScreenPoint(V(3, 0, 0));
         Engine.Step();
-        Near(new Vector3(3, 0, 0), u.transform.position);
+        Near(V(3, 0, 0), u.transform.position);
         Click(Input.mousePosition);
         Assert.False(u.SelectedUav);
 
@@ -189,7 +170,7 @@ public class DroneTests : SceneTest
         b.Bloom();
         Assert.Equal(1, blooms);
 
-        new GameObject("wall", typeof(BoxCollider)).transform.position = new Vector3(0, 0, 4);
+        new GameObject("wall", typeof(BoxCollider)).transform.position = V(0, 0, 4);
         b.SetBloomCallBack(() => blooms++);
         b.Shoot(10, Vector3.forward, 100);
         Engine.Run(0.5f);
@@ -203,15 +184,15 @@ public class DroneTests : SceneTest
     {
         Program.Start();
         var camTr = new GameObject("uavcam").transform;
-        camTr.eulerAngles = new Vector3(0, 90, 0);
+        camTr.eulerAngles = V(0, 90, 0);
         var f = new GameObject("fwd").AddComponent<ForwardUAVCheck>();
         f.UavCameraTr = camTr;
         var box = new GameObject("box", typeof(BoxCollider)) { layer = LayerMask.NameToLayer("modelname") };
         box.AddComponent<CheckName>().NowName = "tree";
-        box.transform.position = new Vector3(5, 0, 0);
+        box.transform.position = V(5, 0, 0);
         Engine.Step();
         Assert.Equal("tree", f.HitName);
-        box.transform.position = new Vector3(20, 0, 0);
+        box.transform.position = V(20, 0, 0);
         Engine.Step();
         Assert.False(f.Hit);
         Assert.Null(f.HitName);

@@ -1,7 +1,5 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
-using static CarTests;
 
 public class FinishActionTests : SceneTest
 {
@@ -33,7 +31,7 @@ public class FinishActionTests : SceneTest
         var a = new GameObject("action").AddComponent<AnimationAction>();
         var ani = a.gameObject.AddComponent<Animation>();
         ani.clip = new AnimationClip { name = "open", length = 1 };
-        void Set(string f, object v) => typeof(AnimationAction).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(a, v);
+        void Set(string f, object v) => PrivateField<AnimationAction>(f).SetValue(a, v);
         Set("m_Animation", ani);
         Set("mode", WrapMode.Loop);
         Set("m_AniMode", mode);

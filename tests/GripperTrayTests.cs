@@ -5,13 +5,10 @@ public class GripperTrayTests : SceneTest
 {
     static T Part<T>(string name, Transform parent, Vector3 pos, float size = 1, bool trigger = true) where T : Component
     {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        go.transform.localPosition = pos;
-        var box = go.AddComponent<BoxCollider>();
+        var box = Child<BoxCollider>(parent, name, pos);
         box.size = Vector3.one * size;
         box.isTrigger = trigger;
-        return go.AddComponent<T>();
+        return box.gameObject.AddComponent<T>();
     }
 
     static ScoreCheck Pickup(Vector3 pos, bool gravity)
@@ -28,9 +25,8 @@ public class GripperTrayTests : SceneTest
     {
         var go = new GameObject("gripper", typeof(Animator));
         var g = go.AddComponent<GripperController>();
-        g.LoadPointTr = new GameObject("load").transform;
-        g.LoadPointTr.SetParent(go.transform, false);
-        GripperItem Item(float x, float z) => Part<GripperItem>("jaw", go.transform, new Vector3(x, 0, z), 0.4f);
+        g.LoadPointTr = Child<Transform>(g, "load");
+        GripperItem Item(float x, float z) => Part<GripperItem>("jaw", go.transform, V(x, 0, z), 0.4f);
         g.GripperRightItems = new[] { Item(0.6f, -0.3f), Item(0.6f, 0.3f) };
         g.GripperLeftItems = new[] { Item(-0.6f, -0.3f), Item(-0.6f, 0.3f) };
         return g;
@@ -52,7 +48,7 @@ public class GripperTrayTests : SceneTest
         Engine.Run(1.2f);
         Assert.True(caught);
 
-        g.transform.position = new Vector3(0, 5, 0);
+        g.transform.position = V(0, 5, 0);
         Assert.Equal(5, box.transform.position.y, 3);
         g.OpenJz(ok => opened = ok);
         Engine.Run(0.1f);
@@ -80,7 +76,7 @@ public class GripperTrayTests : SceneTest
         Assert.False(caught);
 
         g.SuccessLNum = 2;
-        box.transform.position = new Vector3(0, 9, 0);
+        box.transform.position = V(0, 9, 0);
         g.CloseJz(ok => caught = ok);
         Engine.Run(1.3f);
         box.transform.position = Vector3.zero;
@@ -111,9 +107,7 @@ public class GripperTrayTests : SceneTest
         var h = go.AddComponent<HeadstockController>();
         h.animator = go.GetComponent<Animator>();
         h.HstockCheck = Part<HeadstockCheck>("check", go.transform, Vector3.zero);
-        h.AddPosTr = new GameObject("add").transform;
-        h.AddPosTr.SetParent(go.transform, false);
-        h.AddPosTr.localPosition = new Vector3(0, 0.2f, 0);
+        h.AddPosTr = Child<Transform>(h, "add", V(0, 0.2f));
         return h;
     }
 
@@ -121,12 +115,12 @@ public class GripperTrayTests : SceneTest
     public void TrayHoldsTheFallingPartUntilOpenDropsItAndCloseReArmsIt()
     {
         var h = Tray();
-        var box = Pickup(new Vector3(0, 2, 0), true);
+        var box = Pickup(V(0, 2, 0), true);
         Engine.Run(1);
         Assert.Same(h.HstockCheck.transform, box.transform.parent);
-        Assert.Equal(new Vector3(0, 0.2f, 0), box.transform.position);
-        h.transform.position = new Vector3(3, 0, 0);
-        Assert.Equal(new Vector3(3, 0.2f, 0), box.transform.position);
+        Assert.Equal(V(0, 0.2f, 0), box.transform.position);
+        h.transform.position = V(3, 0, 0);
+        Assert.Equal(V(3, 0.2f, 0), box.transform.position);
 
         h.Open();
         Engine.Run(0.9f);
@@ -138,11 +132,11 @@ public class GripperTrayTests : SceneTest
         Assert.Null(h.HstockCheck.NowPickUpObj);
 
         h.Close();
-        Pickup(new Vector3(3, 1.2f, 0), true);
+        Pickup(V(3, 1.2f, 0), true);
         Engine.Run(0.5f);
         Assert.Null(h.HstockCheck.NowPickUpObj);
         Engine.Run(0.6f);
-        var next = Pickup(new Vector3(3, 2, 0), true);
+        var next = Pickup(V(3, 2, 0), true);
         Engine.Run(1);
         Assert.Same(h.HstockCheck.transform, next.transform.parent);
     }
@@ -151,12 +145,12 @@ public class GripperTrayTests : SceneTest
     public void ClearReturnsTheHeldPartToItsParentWithoutDroppingIt()
     {
         var h = Tray();
-        var box = Pickup(new Vector3(0, 2, 0), true);
+        var box = Pickup(V(0, 2, 0), true);
         Engine.Run(1);
         h.Clear();
         Engine.Run(1);
         Assert.Same(box.ScoreParent, box.transform.parent);
-        Assert.Equal(new Vector3(0, 0.2f, 0), box.transform.position);
+        Assert.Equal(V(0, 0.2f, 0), box.transform.position);
         Assert.Null(h.HstockCheck.NowPickUpObj);
     }
 }

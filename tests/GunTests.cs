@@ -4,25 +4,15 @@ using Xunit;
 
 public class GunTests : SceneTest
 {
-    static void Near(Vector3 a, Vector3 b) => Assert.True((a - b).magnitude < 1e-3f, a + " != " + b);
-
-    static Transform Child(Component parent, string name, Vector3 pos)
-    {
-        var t = new GameObject(name).transform;
-        t.SetParent(parent.transform, false);
-        t.localPosition = pos;
-        return t;
-    }
-
     static GunController Gun()
     {
         var g = new GameObject("gun").AddComponent<GunController>();
-        g.transform.position = new Vector3(0, 0, 10);
-        g.BottomRotTr = Child(g, "bottom", Vector3.zero);
-        g.GunRotTr = Child(g.BottomRotTr, "barrel", Vector3.zero);
-        g.BulletStartTr = Child(g.GunRotTr, "start", Vector3.zero);
-        g.BulletEndTr = Child(g.GunRotTr, "end", new Vector3(2, 0, 0));
-        g.GunCamera = Child(g, "cam", Vector3.zero).gameObject.AddComponent<Camera>();
+        g.transform.position = V(0, 0, 10);
+        g.BottomRotTr = Child<Transform>(g, "bottom");
+        g.GunRotTr = Child<Transform>(g.BottomRotTr, "barrel");
+        g.BulletStartTr = Child<Transform>(g.GunRotTr, "start");
+        g.BulletEndTr = Child<Transform>(g.GunRotTr, "end", V(2));
+        g.GunCamera = Child<Camera>(g, "cam");
         g.AniAngelRange = new float[] { -10, 30 };
         return g;
     }
@@ -35,7 +25,7 @@ public class GunTests : SceneTest
         Engine.Step();
         g.InitGunText(4);
         Engine.Run(0.04f);
-        var label = Camera.main.transform.Find("Canvas/ShowTextRoot").GetChild(0).GetComponent<Text>();
+        var label = LabelRoot().GetChild(0).GetComponent<Text>();
         Assert.Equal("4", label.text);
         g.SetGunBulletNum(3);
         Engine.Step();
@@ -49,8 +39,8 @@ public class GunTests : SceneTest
         Engine.Run(0.3f);
         Assert.Equal(90, g.BottomRotTr.localEulerAngles.y, 2);
         Assert.Equal(30, g.GunRotTr.localEulerAngles.z, 2);
-        Near(new Vector3(0, 0.5f, -0.866f), g.BulletDefaultDir());
-        Near(new Vector3(0, 0, 10), g.BullletBornPos());
+        Near(V(0, 0.5f, -0.866f), g.BulletDefaultDir());
+        Near(V(0, 0, 10), g.BullletBornPos());
     }
 
     [Fact]
@@ -102,7 +92,7 @@ public class GunTests : SceneTest
         b.Reset();
         Assert.True(b.BulletRenderer.enabled && b.Effect.activeSelf && !b.EffectBoom.activeSelf && !b.Active);
 
-        new GameObject("wall", typeof(BoxCollider)).transform.position = new Vector3(0, 0, 4);
+        new GameObject("wall", typeof(BoxCollider)).transform.position = V(0, 0, 4);
         b.SetBloomCallBack(() => blooms++);
         b.Shoot(10, Vector3.forward, 100);
         Engine.Run(0.5f);
@@ -116,24 +106,24 @@ public class GunTests : SceneTest
         var cam = new GameObject("cam").AddComponent<Camera>();
         var l = new GameObject("laser").AddComponent<LaserController>();
         l.MainCamera = cam;
-        l.LineRenderer = Child(l, "shot", Vector3.zero).gameObject.AddComponent<LineRenderer>();
-        l.LineLightingRender = Child(l, "guide", Vector3.zero).gameObject.AddComponent<LineRenderer>();
-        l.StartTr = Child(l, "start", new Vector3(0, -1, 0));
+        l.LineRenderer = Child<LineRenderer>(l, "shot");
+        l.LineLightingRender = Child<LineRenderer>(l, "guide");
+        l.StartTr = Child<Transform>(l, "start", V(0, -1));
         var model = new GameObject("model", typeof(BoxCollider)) { layer = LayerMask.NameToLayer("model") };
-        model.transform.position = new Vector3(0, 0, 10);
+        model.transform.position = V(0, 0, 10);
         model.transform.localScale = Vector3.one * 2;
-        new GameObject("other", typeof(BoxCollider)).transform.position = new Vector3(0, 0, 5);
-        Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f);
+        new GameObject("other", typeof(BoxCollider)).transform.position = V(0, 0, 5);
+        Input.mousePosition = V(Screen.width / 2f, Screen.height / 2f);
         Input.SetMouseButton(0, true);
         Engine.Step();
 
         Assert.True(l.LineRenderer.enabled && l.LineLightingRender.enabled);
         Assert.Equal(2, l.LineRenderer.positionCount);
-        Near(new Vector3(0, -1, 0), l.LineRenderer.GetPosition(0));
-        Near(new Vector3(0, 0, 9), l.LineRenderer.GetPosition(1));
+        Near(V(0, -1, 0), l.LineRenderer.GetPosition(0));
+        Near(V(0, 0, 9), l.LineRenderer.GetPosition(1));
         Assert.Equal(45, l.LineLightingRender.positionCount);
-        Near(new Vector3(-0.55f, 0, 9), l.LineLightingRender.GetPosition(44));
-        Near(new Vector3(0.55f, 0, 9) - new Vector3(0, 1, 9) / 45, l.LineLightingRender.GetPosition(43));
+        Near(V(-0.55f, 0, 9), l.LineLightingRender.GetPosition(44));
+        Near(V(0.55f, 0, 9) - V(0, 1, 9) / 45, l.LineLightingRender.GetPosition(43));
 
         Input.SetMouseButton(0, false);
         Engine.Step();

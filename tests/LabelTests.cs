@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
-using static CarTests;
 
 public class LabelTests : SceneTest
 {
@@ -11,7 +10,7 @@ public class LabelTests : SceneTest
     public LabelTests()
     {
         Program.Start();
-        root = Camera.main.transform.Find("Canvas/ShowTextRoot");
+        root = LabelRoot();
     }
 
     static ScoreCheck Check(int score, string name, string desc, float offsetY = 0)
@@ -27,8 +26,7 @@ public class LabelTests : SceneTest
         return s;
     }
 
-    static void Press(Transform label, bool down) =>
-        EventSystem.Pointer(label.gameObject, down ? PointerAction.Down : PointerAction.Up, new PointerEventData(null));
+    static void Press(Transform label, bool down) => Pointer(label, down ? PointerAction.Down : PointerAction.Up);
 
     static bool Shown(Text t) => t.transform.parent.gameObject.activeSelf;
 
@@ -43,7 +41,7 @@ public class LabelTests : SceneTest
         Engine.Step();
         var label = root.GetChild(0);
         Assert.Equal("<color=#00FFFFFF><b> +5 </b></color>", label.GetComponent<Text>().text);
-        Assert.True(Vector3.Distance(V(1, 3.5f, 10), label.position) < 1e-3f);
+        Near(V(1, 3.5f, 10), label.position);
         Assert.False(Shown(n.NameText) || Shown(n.DescText));
         Press(label, true);
         Assert.True(Shown(n.NameText) && Shown(n.DescText) && pressed == true);
@@ -53,7 +51,7 @@ public class LabelTests : SceneTest
         Assert.False(Shown(n.NameText) || pressed.Value);
         c.transform.position = V(-2, 1, 20);
         Engine.Step();
-        Assert.True(Vector3.Distance(V(-2, 4.5f, 20), label.position) < 1e-3f);
+        Near(V(-2, 4.5f, 20), label.position);
         Object.Destroy(c.gameObject);
         Engine.Run(0.04f);
         Assert.Equal(0, root.childCount);

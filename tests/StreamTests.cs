@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -16,7 +15,7 @@ public class StreamTests : SceneTest
             stream.url = camera.Url;
             stream.StartRecord();
             Assert.True(stream.frame.enabled);
-            var req = (CustomWebRequest)typeof(WebStream).GetField("req", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(stream);
+            var req = (CustomWebRequest)PrivateField<WebStream>("req").GetValue(stream);
             Assert.True(StandIn.Until(() => req.Framecount >= 3));
             Assert.Equal(req.Framecount, stream.frame.texture.width);
             Assert.Equal(120, stream.frame.texture.height);

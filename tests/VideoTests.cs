@@ -13,34 +13,25 @@ public class VideoTests : SceneTest
     static readonly string Missing = Path.Combine(Path.GetTempPath(), "no-such-clip.mp4");
     readonly List<string> m_Got = new List<string>();
 
-    static T C<T>(GameObject parent) where T : Component
-    {
-        var g = new GameObject(typeof(T).Name);
-        g.transform.SetParent(parent.transform, false);
-        return g.AddComponent<T>();
-    }
-
-    static void P(Component c, PointerAction a, float x = 0) => EventSystem.Pointer(c.gameObject, a, new PointerEventData(null) { position = new Vector2(x, 0) });
-
     static VideoPlayerManager Manager()
     {
         var go = new GameObject("video");
         go.SetActive(false);
         var m = go.AddComponent<VideoPlayerManager>();
         m.Player = go.AddComponent<VideoPlayer>();
-        m.ThumbImage = C<RawImage>(go);
-        m.VideoRawImage = C<RawImage>(go);
-        m.VideoRect = C<RectTransform>(go);
-        m.SButton = C<SButtonUGUI>(go);
-        m.PlayButton = C<SButtonUGUI>(go);
-        m.PauseButton = C<SButtonUGUI>(go);
-        m.PlayImg = C<Image>(go);
-        m.PauseImg = C<Image>(go);
-        m.LoadingTr = C<RectTransform>(go);
-        m.UICGroup = C<CanvasGroup>(go);
-        m.TimeSlider = C<UGUISlider>(go);
-        m.NowTimeText = C<Text>(go);
-        m.EndTimeText = C<Text>(go);
+        m.ThumbImage = Child<RawImage>(m, "thumb");
+        m.VideoRawImage = Child<RawImage>(m, "video");
+        m.VideoRect = Child<RectTransform>(m, "rect");
+        m.SButton = Child<SButtonUGUI>(m, "tap");
+        m.PlayButton = Child<SButtonUGUI>(m, "play");
+        m.PauseButton = Child<SButtonUGUI>(m, "pause");
+        m.PlayImg = Child<Image>(m, "play icon");
+        m.PauseImg = Child<Image>(m, "pause icon");
+        m.LoadingTr = Child<RectTransform>(m, "loading");
+        m.UICGroup = Child<CanvasGroup>(m, "controls");
+        m.TimeSlider = Child<UGUISlider>(m, "time");
+        m.NowTimeText = Child<Text>(m, "now");
+        m.EndTimeText = Child<Text>(m, "end");
         go.SetActive(true);
         return m;
     }
@@ -82,12 +73,12 @@ public class VideoTests : SceneTest
     public void ThePauseButtonPauseAndPlayStopAndResumeTheVideoAndPlayStopRewinds()
     {
         var m = Playing(1);
-        P(m.PauseButton, PointerAction.Click);
+        Pointer(m.PauseButton, PointerAction.Click);
         long f = m.Player.frame;
         Engine.Run(0.5f);
         Assert.Equal(f, m.Player.frame);
         Assert.True(m.PlayImg.enabled && !m.PauseImg.enabled);
-        P(m.PlayButton, PointerAction.Click);
+        Pointer(m.PlayButton, PointerAction.Click);
         Engine.Run(0.5f);
         Assert.True(m.Player.frame > f && !m.PlayImg.enabled && m.PauseImg.enabled);
 
@@ -117,12 +108,12 @@ public class VideoTests : SceneTest
         Assert.Equal(-1, m.Player.frame);
         m = Playing(1.9f);
 
-        P(m.TimeSlider, PointerAction.Down, 25);
+        Pointer(m.TimeSlider, PointerAction.Down, new PointerEventData(null) { position = new Vector2(25, 0) });
         Engine.Run(0.2f);
         Assert.Equal(0.75f, m.TimeSlider.value);
         Assert.Equal("00:01", m.NowTimeText.text);
-        P(m.TimeSlider, PointerAction.Drag, 0);
-        P(m.TimeSlider, PointerAction.Up, 0);
+        Pointer(m.TimeSlider, PointerAction.Drag);
+        Pointer(m.TimeSlider, PointerAction.Up);
         Assert.Equal(150, m.Player.frame);
         Assert.True(m.LoadingTr.gameObject.activeSelf);
         Engine.Step();
@@ -147,11 +138,11 @@ public class VideoTests : SceneTest
         var m = Manager();
         m.UICGroup.alpha = 0;
         m.UICGroup.gameObject.SetActive(false);
-        P(m.SButton, PointerAction.Click);
+        Pointer(m.SButton, PointerAction.Click);
         Assert.True(m.UICGroup.gameObject.activeSelf);
         Engine.Run(3);
         Assert.Equal(1, m.UICGroup.alpha);
-        P(m.SButton, PointerAction.Click);
+        Pointer(m.SButton, PointerAction.Click);
         Engine.Run(5);
         Assert.True(m.UICGroup.gameObject.activeSelf);
         Engine.Run(0.5f);

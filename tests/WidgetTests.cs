@@ -7,15 +7,6 @@ using Xunit;
 
 public class WidgetTests : SceneTest
 {
-    static void P(Component c, PointerAction a, PointerEventData e = null) => EventSystem.Pointer(c.gameObject, a, e ?? new PointerEventData(null));
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var g = new GameObject(name);
-        g.transform.SetParent(parent.transform, false);
-        return g.AddComponent<T>();
-    }
-
     static UGUIArcSlider Arc()
     {
         var go = new GameObject("arc");
@@ -24,12 +15,11 @@ public class WidgetTests : SceneTest
         go.AddComponent<RectTransform>();
         var s = go.AddComponent<UGUIArcSlider>();
         s.baseCircle = go.AddComponent<Image>();
-        s.filledImage = Child<Image>(go, "fill");
-        s.handleButtonRtr = Child<RectTransform>(go, "handle");
-        s.handleButtonRtr.localPosition = new Vector3(0, 100);
-        s.subSbut = Child<SButtonUGUI>(go, "sub");
-        s.plusSbut = Child<SButtonUGUI>(go, "plus");
-        s.delSbut = Child<SButtonUGUI>(go, "del");
+        s.filledImage = Child<Image>(s, "fill");
+        s.handleButtonRtr = Child<RectTransform>(s, "handle", V(0, 100));
+        s.subSbut = Child<SButtonUGUI>(s, "sub");
+        s.plusSbut = Child<SButtonUGUI>(s, "plus");
+        s.delSbut = Child<SButtonUGUI>(s, "del");
         go.SetActive(true);
         return s;
     }
@@ -41,10 +31,10 @@ public class WidgetTests : SceneTest
         var got = new List<string>();
         b.SetClick(g => got.Add("click " + g.name));
         b.SetPress((g, down) => got.Add(g.name + down));
-        P(b, PointerAction.Down);
+        Pointer(b, PointerAction.Down);
         Assert.Equal(Vector3.one * 0.9f, b.transform.localScale);
-        P(b, PointerAction.Up);
-        P(b, PointerAction.Click);
+        Pointer(b, PointerAction.Up);
+        Pointer(b, PointerAction.Click);
         Assert.Equal(new[] { "bTrue", "bFalse", "click b" }, got);
         Assert.Equal(Vector3.one, b.transform.localScale);
     }
@@ -57,15 +47,15 @@ public class WidgetTests : SceneTest
         int dels = 0;
         s.SetCallBack(null, () => dels++, exits.Add);
         s.InitSlider(10, 4);
-        for (int i = 0; i < 3; i++) P(s.plusSbut, PointerAction.Click);
-        for (int i = 0; i < 3; i++) P(s.subSbut, PointerAction.Click);
+        for (int i = 0; i < 3; i++) Pointer(s.plusSbut, PointerAction.Click);
+        for (int i = 0; i < 3; i++) Pointer(s.subSbut, PointerAction.Click);
         Assert.Equal(new float[] { 4, 8, 10, 6, 2, 0 }, exits);
 
         s.SetRealValue(5);
         Assert.Equal(5, exits.Last());
         Assert.Equal(0.3472f, s.filledImage.fillAmount, 4);
-        Assert.True((new Vector3(64.28f, 76.60f) - s.handleButtonRtr.localPosition).magnitude < 0.01f);
-        P(s.delSbut, PointerAction.Click);
+        Near(V(64.28f, 76.60f), s.handleButtonRtr.localPosition, 0.01f);
+        Pointer(s.delSbut, PointerAction.Click);
         Assert.Equal(1, dels);
     }
 
@@ -75,14 +65,14 @@ public class WidgetTests : SceneTest
         var s = Arc();
         var exits = new List<float>();
         s.SetCallBack(null, null, exits.Add);
-        P(s.plusSbut, PointerAction.Down);
+        Pointer(s.plusSbut, PointerAction.Down);
         Engine.Run(0.5f, 0.05f);
         Assert.Equal(new float[] { 1, 2, 3, 4, 5 }, exits);
-        P(s.plusSbut, PointerAction.Up);
+        Pointer(s.plusSbut, PointerAction.Up);
         Engine.Run(0.5f, 0.05f);
-        P(s.subSbut, PointerAction.Down);
+        Pointer(s.subSbut, PointerAction.Down);
         Engine.Run(0.2f, 0.05f);
-        P(s.subSbut, PointerAction.Up);
+        Pointer(s.subSbut, PointerAction.Up);
         Engine.Run(0.5f, 0.05f);
         Assert.Equal(new float[] { 1, 2, 3, 4, 5, 4, 3 }, exits);
     }
@@ -94,19 +84,19 @@ public class WidgetTests : SceneTest
         var degrees = new List<float>();
         var exits = new List<float>();
         s.SetCallBack(degrees.Add, null, exits.Add);
-        P(s, PointerAction.Enter);
-        Input.mousePosition = new Vector3(0, 100);
+        Pointer(s, PointerAction.Enter);
+        Input.mousePosition = V(0, 100);
         Engine.Run(0.1f);
-        P(s, PointerAction.Down);
-        Input.mousePosition = new Vector3(0, 50);
+        Pointer(s, PointerAction.Down);
+        Input.mousePosition = V(0, 50);
         Engine.Run(0.1f);
         Assert.Empty(degrees);
 
-        Input.mousePosition = new Vector3(0, 100);
+        Input.mousePosition = V(0, 100);
         Engine.Run(1f);
         Assert.Equal(50, degrees[0], 2);
         Assert.Equal(80, degrees.Last(), 2);
-        P(s, PointerAction.Up);
+        Pointer(s, PointerAction.Up);
         Assert.Equal(new[] { degrees.Last() }, exits);
         int n = degrees.Count;
         Engine.Run(0.1f);
@@ -119,9 +109,9 @@ public class WidgetTests : SceneTest
         var go = new GameObject("list");
         go.SetActive(false);
         var rect = go.AddComponent<ScrollRect>();
-        rect.content = Child<RectTransform>(go, "content");
+        rect.content = Child<RectTransform>(rect, "content");
         rect.content.sizeDelta = new Vector2(100, 400);
-        rect.verticalScrollbar = Child<Scrollbar>(go, "bar");
+        rect.verticalScrollbar = Child<Scrollbar>(rect, "bar");
         var more = go.AddComponent<UGUIScrollLoadMore>();
         more.Scrollview = rect;
         more.Scrollbar = rect.verticalScrollbar;
@@ -129,23 +119,23 @@ public class WidgetTests : SceneTest
         var got = new List<string>();
         more.SetScrollEvent(() => got.Add("more"), () => got.Add("refresh"));
         Engine.Step();
-        P(more, PointerAction.Scroll, new PointerEventData(null) { scrollDelta = new Vector2(0, -400) });
+        Pointer(more, PointerAction.Scroll, new PointerEventData(null) { scrollDelta = new Vector2(0, -400) });
         Engine.Run(0.5f);
         Assert.Equal(new[] { "more" }, got);
 
-        P(more, PointerAction.BeginDrag);
-        P(more, PointerAction.Drag, new PointerEventData(null) { delta = new Vector2(0, -100) });
+        Pointer(more, PointerAction.BeginDrag);
+        Pointer(more, PointerAction.Drag, new PointerEventData(null) { delta = new Vector2(0, -100) });
         Engine.Step();
-        P(more, PointerAction.Drag, new PointerEventData(null) { delta = new Vector2(0, -300) });
+        Pointer(more, PointerAction.Drag, new PointerEventData(null) { delta = new Vector2(0, -300) });
         Engine.Step();
         Assert.Equal(1, rect.verticalScrollbar.value);
         Assert.Single(got);
-        P(more, PointerAction.Drag, new PointerEventData(null) { delta = new Vector2(0, 30) });
+        Pointer(more, PointerAction.Drag, new PointerEventData(null) { delta = new Vector2(0, 30) });
         Engine.Step();
-        P(more, PointerAction.Drag, new PointerEventData(null) { delta = new Vector2(0, -10) });
+        Pointer(more, PointerAction.Drag, new PointerEventData(null) { delta = new Vector2(0, -10) });
         Engine.Step();
         Assert.Single(got);
-        P(more, PointerAction.EndDrag);
+        Pointer(more, PointerAction.EndDrag);
         Engine.Run(3f);
         Assert.Equal(new[] { "more", "refresh" }, got);
     }
@@ -156,10 +146,10 @@ public class WidgetTests : SceneTest
         var t = new GameObject("t").AddComponent<UGUIToggle>();
         var got = new List<bool>();
         t.SetChangeAction(got.Add);
-        P(t, PointerAction.Click);
-        P(t, PointerAction.Click);
+        Pointer(t, PointerAction.Click);
+        Pointer(t, PointerAction.Click);
         t.Clear();
-        P(t, PointerAction.Click);
+        Pointer(t, PointerAction.Click);
         Assert.Equal(new[] { true, false }, got);
         Assert.True(t.isOn);
     }
@@ -169,14 +159,12 @@ public class WidgetTests : SceneTest
         var go = new GameObject("loading");
         go.SetActive(false);
         var l = go.AddComponent<LoadingAnimation>();
-        l.m_Progress_Slider = Child<Slider>(go, "slider");
-        l.m_Imagebg = Child<Image>(go, "bg").gameObject;
-        l.m_BgImage = Child<RawImage>(go, "raw");
-        l.m_TitleText = Child<Text>(go, "title");
-        l.m_LoadingRootr = Child<RectTransform>(go, "root");
-        l.m_Loadingtrs = new Transform[] { Child<Image>(l.m_LoadingRootr.gameObject, "a").transform, Child<Image>(l.m_LoadingRootr.gameObject, "b").transform };
-        l.m_Loadingtrs[0].localPosition = new Vector3(30, 0);
-        l.m_Loadingtrs[1].localPosition = new Vector3(-30, 0);
+        l.m_Progress_Slider = Child<Slider>(l, "slider");
+        l.m_Imagebg = Child<Image>(l, "bg").gameObject;
+        l.m_BgImage = Child<RawImage>(l, "raw");
+        l.m_TitleText = Child<Text>(l, "title");
+        l.m_LoadingRootr = Child<RectTransform>(l, "root");
+        l.m_Loadingtrs = new[] { Child<Image>(l.m_LoadingRootr, "a", V(30)).transform, Child<Image>(l.m_LoadingRootr, "b", V(-30)).transform };
         return l;
     }
 
@@ -233,7 +221,7 @@ public class WidgetTests : SceneTest
         l.HideLoading();
         Engine.Run(1.5f);
         Assert.Equal(0, Gathers(l, 2));
-        Assert.Equal(new Vector3(30, 0), l.m_Loadingtrs[0].localPosition);
+        Assert.Equal(V(30, 0), l.m_Loadingtrs[0].localPosition);
         Assert.Equal(Vector3.one, l.m_Loadingtrs[0].localScale);
         l.ShowNetLoading();
         Assert.Equal(1, Gathers(l, 1));

@@ -17,16 +17,14 @@ namespace BestHTTP.SocketIO.Events
 
 namespace BestHTTP.SocketIO
 {
-    /// <summary>One received event: its name and its arguments as raw JSON array text.</summary>
+    /// <summary>One received event: its name.</summary>
     public class Packet
     {
         public string EventName { get; private set; }
-        public string Payload { get; private set; }
 
-        public Packet(string eventName, string payload)
+        public Packet(string eventName)
         {
             EventName = eventName;
-            Payload = payload;
         }
     }
 
@@ -53,13 +51,13 @@ namespace BestHTTP.SocketIO
                 var args = new object[response.Count];
                 for (int i = 0; i < args.Length; i++)
                     args[i] = ToPlain(response.GetValue(i));
-                var packet = new Packet(name, response.ToString());
+                var packet = new Packet(name);
                 m_received.Enqueue(() => Socket.Dispatch(packet, args));
             });
             m_client.OnConnected += (s, e) => m_connected.TrySetResult(true);
-            m_client.OnConnected += (s, e) => m_received.Enqueue(() => Socket.Dispatch(new Packet("connect", "[]")));
-            m_client.OnDisconnected += (s, reason) => m_received.Enqueue(() => Socket.Dispatch(new Packet("disconnect", "[]"), reason));
-            m_client.OnError += (s, error) => m_received.Enqueue(() => Socket.Dispatch(new Packet("error", "[]"), error));
+            m_client.OnConnected += (s, e) => m_received.Enqueue(() => Socket.Dispatch(new Packet("connect")));
+            m_client.OnDisconnected += (s, reason) => m_received.Enqueue(() => Socket.Dispatch(new Packet("disconnect"), reason));
+            m_client.OnError += (s, error) => m_received.Enqueue(() => Socket.Dispatch(new Packet("error"), error));
             UnityEngine.Engine.FrameUpdate += OnFrame;
             // Sends wait for the connection (ConnectAsync can end before it) and leave in the order they were made.
             m_client.ConnectAsync();

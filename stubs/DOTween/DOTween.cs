@@ -147,7 +147,7 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) =>
+        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration) =>
             DOTween.To(t, () => t.position, v => t.position = v, endValue, duration);
 
         public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) =>
@@ -167,8 +167,5 @@ namespace DG.Tweening
             return tw = new Tweener(t, duration, () => start = t.localRotation, e => t.localRotation = mode == RotateMode.Fast
                 ? Quaternion.Slerp(start, Quaternion.Euler(endValue), e) : start * Quaternion.Euler(endValue * (tw.m_LoopsDone + e)));
         }
-
-        public static Tweener DOFade(this CanvasGroup g, float endValue, float duration) =>
-            DOTween.To(g, () => g.alpha, a => g.alpha = a, endValue, duration);
     }
 }

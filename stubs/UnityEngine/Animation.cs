@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
     public class AnimationClip : Object
     {
@@ -78,7 +78,7 @@ namespace UnityEngine
             m_Playing = null;
         }
 
-        // Once and Default stop and rewind at either end of the clip; Loop, PingPong and ClampForever play on.
+        // Once and Default stop and rewind at either end of the clip; Loop plays on.
         void Update()
         {
             if (m_Playing == null)
@@ -100,8 +100,6 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        /// <summary>The clips of the controller's states, each named after its state; a state with no clip lasts a second.</summary>
-        public AnimationClip[] clips = new AnimationClip[0];
         [NonSerialized] string m_State;
         [NonSerialized] float m_NormalizedTime;
 
@@ -122,12 +120,13 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { normalizedTime = m_NormalizedTime };
 
-        // As in Unity, a state's normalized time goes on past 1 while it stays the current state.
+        // The states hold no clips here: each lasts a second. As in Unity, a state's normalized time
+        // goes on past 1 while it stays the current state.
         void Update()
         {
             if (m_State != null)
             {
-                m_NormalizedTime += Time.deltaTime / (clips.FirstOrDefault(c => c != null && c.name == m_State)?.length ?? 1);
+                m_NormalizedTime += Time.deltaTime;
             }
         }
     }

@@ -10,18 +10,16 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Debug
     {
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0) { }
 
         static void Write(LogType type, object message)
         {
@@ -34,8 +32,6 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { WindowsPlayer, WindowsEditor, LinuxPlayer }
-
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -43,13 +39,9 @@ namespace UnityEngine
         /// <summary>Stand-in only: keeps plain logs off the console (the tests set it).</summary>
         public static bool quietLog;
         public static bool isPlaying => true;
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
         public static string dataPath => AppDomain.CurrentDomain.BaseDirectory;
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         public static string persistentDataPath => Path.Combine(Path.GetTempPath(), "persistent");
-        public static void Quit() => Engine.Quit();
         internal static void Raise(string text, LogType type) => logMessageReceived?.Invoke(text, Environment.StackTrace, type);
     }
 
@@ -111,19 +103,11 @@ namespace UnityEngine
             Load();
             return Array.IndexOf(s_Layers, name);
         }
-
-        internal static string LayerName(int layer)
-        {
-            Load();
-            return layer >= 0 && layer < 32 ? s_Layers[layer] ?? string.Empty : string.Empty;
-        }
     }
 
     public struct LayerMask
     {
-        public int value;
         public static int NameToLayer(string layerName) => ProjectSettings.Layer(layerName);
-        public static string LayerToName(int layer) => ProjectSettings.LayerName(layer);
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -134,8 +118,6 @@ namespace UnityEngine
             }
             return mask;
         }
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
     }
 
     public static class Resources
@@ -148,11 +130,6 @@ namespace UnityEngine
         public Object asset { get; internal set; }
     }
 
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        public AssetBundle assetBundle { get; internal set; }
-    }
-
     /// <summary>
     /// A bundle here is a JSON file: asset name to prefab tree. A tree node has "name", optional
     /// "layer", "tag" and "active", "components" (a type name, or an object with "type" and
@@ -160,7 +137,6 @@ namespace UnityEngine
     /// </summary>
     public class AssetBundle : Object
     {
-        static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
         readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>();
         JObject m_Json;
 
@@ -171,17 +147,8 @@ namespace UnityEngine
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
             }
-            var bundle = new AssetBundle { name = Path.GetFileName(path), m_Json = JObject.Parse(File.ReadAllText(path)) };
-            s_Loaded.Add(bundle);
-            return bundle;
+            return new AssetBundle { name = Path.GetFileName(path), m_Json = JObject.Parse(File.ReadAllText(path)) };
         }
-
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) =>
-            new AssetBundleCreateRequest { assetBundle = LoadFromFile(path), isDone = true };
-
-        public static AssetBundle[] GetAllLoadedAssetBundles() => s_Loaded.Where(b => b != null).ToArray();
-
-        public string[] GetAllAssetNames() => m_Json.Properties().Select(p => p.Name).ToArray();
 
         public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
 
@@ -199,7 +166,6 @@ namespace UnityEngine
 
         public void Unload(bool unloadAllLoadedObjects)
         {
-            s_Loaded.Remove(this);
             m_Assets.Clear();
             m_Destroyed = true;
         }

@@ -1,8 +1,8 @@
 // The engine stand-in's scene and frame loop (UnityEngine). Unity itself is a host program and is
 // not rebuilt: this keeps the objects of the one scene and sends them Unity's messages (Awake,
 // OnEnable, Start, FixedUpdate, Update, LateUpdate, OnGUI, OnDisable, OnDestroy,
-// OnApplicationQuit), found by name on the most derived type, public or not. It runs coroutines,
-// Invoke and InvokeRepeating. The start program and the tests drive it with Step.
+// OnApplicationQuit), found by name on the most derived type, public or not. It runs coroutines
+// and InvokeRepeating. The start program and the tests drive it with Step.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +16,7 @@ namespace UnityEngine
         static readonly List<GameObject> s_Objects = new List<GameObject>();
         static readonly List<Routine> s_Routines = new List<Routine>();
         static readonly List<Invocation> s_Invokes = new List<Invocation>();
-        static readonly List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> s_DestroyQueue = new List<Object>();
         static readonly Dictionary<string, MethodInfo> s_Messages = new Dictionary<string, MethodInfo>();
 
         /// <summary>Fired once a frame after Update and the coroutines; the stand-ins of plug-ins run on it.</summary>
@@ -62,12 +62,9 @@ namespace UnityEngine
             Input.EndFrame();
             for (int i = s_DestroyQueue.Count - 1; i >= 0; i--)
             {
-                var e = s_DestroyQueue[i];
-                if (Time.time >= e.Value)
-                {
-                    s_DestroyQueue.RemoveAt(i);
-                    DestroyNow(e.Key);
-                }
+                var o = s_DestroyQueue[i];
+                s_DestroyQueue.RemoveAt(i);
+                DestroyNow(o);
             }
         }
 
@@ -241,11 +238,11 @@ namespace UnityEngine
             return clone;
         }
 
-        internal static void Destroy(Object obj, float t)
+        internal static void Destroy(Object obj)
         {
             if (obj != null)
             {
-                s_DestroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+                s_DestroyQueue.Add(obj);
             }
         }
 
@@ -418,16 +415,16 @@ namespace UnityEngine
             {
                 throw new UnityException($"Coroutine couldn't be started because the game object '{owner.name}' is inactive!");
             }
-            var r = new Routine { Owner = owner, Handle = new Coroutine { m_Routine = e } };
+            var r = new Routine { Owner = owner, Handle = new Coroutine() };
             r.Stack.Push(e);
             s_Routines.Add(r);
             Advance(r);
             return r.Handle;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, object which)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine which)
         {
-            foreach (var r in s_Routines.Where(r => r.Owner == owner && (which == null || r.Handle == which || r.Handle.m_Routine == which)).ToArray())
+            foreach (var r in s_Routines.Where(r => r.Owner == owner && r.Handle == which).ToArray())
             {
                 s_Routines.Remove(r);
                 r.Handle.m_Done = true;
@@ -502,9 +499,7 @@ namespace UnityEngine
             s_Invokes.Add(new Invocation { Owner = owner, Method = method, Due = Time.time + time, Rate = rate });
 
         internal static void CancelInvoke(MonoBehaviour owner, string method) =>
-            s_Invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => s_Invokes.Any(i => i.Owner == owner && i.Method == method);
+            s_Invokes.RemoveAll(i => i.Owner == owner && i.Method == method);
 
         static void RunInvokes()
         {
@@ -524,7 +519,6 @@ namespace UnityEngine
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal IEnumerator m_Routine;
         internal bool m_Done;
     }
 
@@ -549,7 +543,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; protected internal set; }
-        public float progress => isDone ? 1 : 0;
     }
 
     public static class Time
@@ -559,11 +552,10 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedTime { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup => (float)s_Clock.Elapsed.TotalSeconds;
-        public static float timeSinceLevelLoad => time;
         static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
 
         internal static void Reset()

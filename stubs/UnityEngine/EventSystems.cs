@@ -28,8 +28,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData
     {
-        public enum InputButton { Left, Right, Middle }
-
         public PointerEventData(EventSystem eventSystem) { }
 
         /// <summary>Screen position of the pointer.</summary>
@@ -38,7 +36,6 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         /// <summary>Wheel movement (scrolls); y above 0 scrolls up.</summary>
         public Vector2 scrollDelta { get; set; }
-        public InputButton button { get; set; }
     }
 
     public enum PointerAction { Enter, Exit, Down, Up, Click, BeginDrag, Drag, EndDrag, Scroll }

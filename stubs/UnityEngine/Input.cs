@@ -1,7 +1,6 @@
 // Stand-in for Unity's input, screen and cursor (UnityEngine). Input reads a state that the driver
 // of the frames sets (SetKey, SetMouseButton, mousePosition, SetAxis); GetKeyDown and GetKeyUp
 // answer on the frame of the change. KeyCode values are Unity's.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -68,10 +67,8 @@ namespace UnityEngine
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
+        public int width, height;
     }
-
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
     public static class Screen
     {
@@ -79,7 +76,7 @@ namespace UnityEngine
         public static int height { get; private set; } = 720;
         public static bool fullScreen { get; set; }
         /// <summary>The monitor's resolution; the stand-in's monitor is 1920x1080.</summary>
-        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080 };
 
         public static void SetResolution(int w, int h, bool fullscreen)
         {
@@ -89,13 +86,12 @@ namespace UnityEngine
         }
     }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { ForceSoftware }
 
     public static class Cursor
     {
         /// <summary>The texture last set, null for the system cursor.</summary>
         public static Texture2D current { get; private set; }
-        public static bool visible { get; set; } = true;
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) => current = texture;
     }
 }

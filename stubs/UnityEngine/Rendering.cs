@@ -68,8 +68,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] m_Positions = new Vector3[0];
-        public float startWidth { get; set; }
-        public float endWidth { get; set; }
 
         public int positionCount
         {
@@ -77,11 +75,8 @@ namespace UnityEngine
             set { System.Array.Resize(ref m_Positions, value); }
         }
 
-        public void SetWidth(float start, float end)
-        {
-            startWidth = start;
-            endWidth = end;
-        }
+        /// <summary>Nothing is drawn: the width has no use.</summary>
+        public void SetWidth(float start, float end) { }
 
         public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
         public Vector3 GetPosition(int index) => m_Positions[index];
@@ -101,19 +96,15 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        /// <summary>The encoded image last loaded; it is kept, not decoded.</summary>
-        internal byte[] m_Data;
-
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
         }
 
-        /// <summary>Keeps the encoded image undecoded; a JPEG gives its size from its frame header.</summary>
+        /// <summary>Decodes nothing; a JPEG gives its size from its frame header.</summary>
         public bool LoadImage(byte[] data)
         {
-            m_Data = data;
             // A JPEG's segments follow its FFD8 start; the first frame header (FFC0-FFC2) holds the size.
             for (int i = 2; i + 8 < data.Length && data[0] == 0xFF && data[1] == 0xD8 && data[i] == 0xFF; i += 2 + (data[i + 2] << 8 | data[i + 3]))
             {

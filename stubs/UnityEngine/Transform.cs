@@ -16,13 +16,7 @@ namespace UnityEngine
         [NonSerialized] Quaternion m_LocalRotation = Quaternion.identity;
         [NonSerialized] Vector3 m_LocalScale = Vector3.one;
 
-        public Transform parent
-        {
-            get { return m_Parent; }
-            set { SetParent(value); }
-        }
-
-        public Transform root => m_Parent == null ? this : m_Parent.root;
+        public Transform parent => m_Parent;
         public int childCount => m_Children.Count;
         public Transform GetChild(int index) => m_Children[index];
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
@@ -47,8 +41,8 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.LookRotation(forward, value); } }
+        public Vector3 forward => rotation * Vector3.forward;
+        public Vector3 up => rotation * Vector3.up;
         public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 p)
@@ -67,27 +61,11 @@ namespace UnityEngine
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-        public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
-
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
         public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
             position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
 
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q; else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
+        public void Rotate(Vector3 eulers) => localRotation = m_LocalRotation * Quaternion.Euler(eulers);
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
@@ -97,7 +75,6 @@ namespace UnityEngine
         }
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
             Vector3 d = worldPosition - position;
@@ -149,7 +126,6 @@ namespace UnityEngine
             return t;
         }
 
-        public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;
@@ -157,12 +133,6 @@ namespace UnityEngine
             m_Parent.m_Children.Insert(Mathf.Clamp(index, 0, m_Parent.m_Children.Count), this);
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (var c in m_Children.ToArray()) c.SetParent(null);
-        }
 
         // Moves the hierarchy and pose of the transform this one replaces (AddComponent<RectTransform>).
         internal void TakeOver(Transform old)
@@ -179,35 +149,11 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100, 100);
-
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
 
         public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
 
-        public Rect rect
-        {
-            get
-            {
-                Vector2 parentSize = parent is RectTransform p ? p.rect.size : new Vector2(Screen.width, Screen.height);
-                float w = sizeDelta.x + (anchorMax.x - anchorMin.x) * parentSize.x;
-                float h = sizeDelta.y + (anchorMax.y - anchorMin.y) * parentSize.y;
-                return new Rect(-pivot.x * w, -pivot.y * h, w, h);
-            }
-        }
-
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size;
-        }
-
-        public enum Axis { Horizontal, Vertical }
+        // Anchors and pivot stay at the centre, Unity's default: the rect is sizeDelta about the position.
+        public Rect rect => new Rect(-0.5f * sizeDelta.x, -0.5f * sizeDelta.y, sizeDelta.x, sizeDelta.y);
     }
 }

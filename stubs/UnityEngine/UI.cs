@@ -1,7 +1,7 @@
 // Stand-in for Unity's UI (UnityEngine.UI, with CanvasGroup and RectTransformUtility): the components
 // keep the state the scripts set; Slider, Toggle and ScrollRect answer pointer events
-// (EventSystem.Pointer) and raise onValueChanged. Nothing is drawn. Canvases are screen-space
-// overlay: a UI object's world position is its screen position.
+// (EventSystem.Pointer); Toggle and ScrollRect raise onValueChanged. Nothing is drawn. Canvases are
+// screen-space overlay: a UI object's world position is its screen position.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -74,65 +74,34 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        [SerializeField] bool m_Interactable = true;
-
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-
         // The press only changes how a selectable is drawn; derived controls act on it.
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
-
-        protected bool MayPress(PointerEventData eventData) =>
-            isActiveAndEnabled && m_Interactable && eventData.button == PointerEventData.InputButton.Left;
     }
 
     /// <summary>A left-to-right slider: a press or drag sets the value from the pointer's x across its rect.</summary>
     public class Slider : Selectable, IDragHandler
     {
-        public class SliderEvent : UnityEvent<float> { }
-
-        [SerializeField] float m_MinValue;
-        [SerializeField] float m_MaxValue = 1;
-        [SerializeField] bool m_WholeNumbers;
         [SerializeField] float m_Value;
-        [NonSerialized] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged => m_OnValueChanged;
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; this.value = m_Value; } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; this.value = m_Value; } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; this.value = m_Value; } }
-
-        /// <summary>Clamped to minValue..maxValue (rounded with wholeNumbers); a change raises onValueChanged.</summary>
-        public virtual float value
-        {
-            get { return m_Value; }
-            set
-            {
-                float v = Mathf.Clamp(value, m_MinValue, m_MaxValue);
-                v = m_WholeNumbers ? Mathf.RoundToInt(v) : v;
-                if (v != m_Value)
-                {
-                    m_Value = v;
-                    m_OnValueChanged.Invoke(v);
-                }
-            }
-        }
+        /// <summary>Clamped to 0..1, Unity's default range.</summary>
+        public virtual float value { get { return m_Value; } set { m_Value = Mathf.Clamp01(value); } }
 
         public override void OnPointerDown(PointerEventData eventData)
         {
-            if (MayPress(eventData)) UpdateDrag(eventData);
+            if (isActiveAndEnabled) UpdateDrag(eventData);
         }
 
         public virtual void OnDrag(PointerEventData eventData)
         {
-            if (MayPress(eventData)) UpdateDrag(eventData);
+            if (isActiveAndEnabled) UpdateDrag(eventData);
         }
 
         void UpdateDrag(PointerEventData eventData)
         {
             Rect r = ((RectTransform)transform).rect;
             Vector2 p = transform.InverseTransformPoint(eventData.position);
-            value = Mathf.Lerp(m_MinValue, m_MaxValue, (p.x - r.x) / r.width);
+            value = (p.x - r.x) / r.width;
         }
     }
 
@@ -161,7 +130,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (MayPress(eventData)) isOn = !isOn;
+            if (isActiveAndEnabled) isOn = !isOn;
         }
     }
 
@@ -183,14 +152,13 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         public RectTransform content;
-        public RectTransform viewport;
         public Scrollbar verticalScrollbar;
         [NonSerialized] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         [NonSerialized] Vector2 m_Velocity, m_PrevPosition;
         [NonSerialized] bool m_Dragging;
 
         public ScrollRectEvent onValueChanged => m_OnValueChanged;
-        RectTransform ViewRect => viewport != null ? viewport : (RectTransform)transform;
+        RectTransform ViewRect => (RectTransform)transform;
 
         public Vector2 normalizedPosition
         {
@@ -206,7 +174,7 @@ namespace UnityEngine.UI
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
-            m_Dragging = eventData.button == PointerEventData.InputButton.Left && isActiveAndEnabled;
+            m_Dragging = isActiveAndEnabled;
             m_Velocity = Vector2.zero;
         }
 

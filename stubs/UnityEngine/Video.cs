@@ -1,8 +1,8 @@
 // Stand-in for Unity's video player (UnityEngine.Video). Nothing is read or decoded: Prepare checks,
 // on the next frame, that a local url (a path or file://) names a file, else raises errorReceived;
-// a remote url is taken as found. A prepared video has the two stand-in-only settings as its
-// metadata (PreparedFrameRate frames a second for PreparedLength seconds), since without a decoder
-// there is no honest way to read them from the file. Playing advances the time with Time.deltaTime
+// a remote url is taken as found. A prepared video has fixed metadata (PreparedFrameRate frames
+// a second for PreparedLength seconds), since without a decoder there is no honest way to read
+// them from the file. Playing advances the time with Time.deltaTime
 // each frame, raises frameReady for each new frame when sendFrameReadyEvents is on, and at the end
 // loops (isLooping) or stops; a seek (setting frame) completes on the next frame.
 using System;
@@ -16,10 +16,8 @@ namespace UnityEngine.Video
         public delegate void ErrorEventHandler(VideoPlayer source, string message);
         public delegate void FrameReadyEventHandler(VideoPlayer source, long frameIdx);
 
-        /// <summary>Stand-in only: the length in seconds of every prepared video.</summary>
-        public static double PreparedLength = 10;
-        /// <summary>Stand-in only: the frame rate of every prepared video.</summary>
-        public static float PreparedFrameRate = 30;
+        const double PreparedLength = 10;
+        const float PreparedFrameRate = 30;
 
         public bool isLooping;
         public bool sendFrameReadyEvents;

@@ -13,8 +13,6 @@ namespace XLua
     {
         readonly Script m_script = new Script();
 
-        public LuaTable Global { get; private set; }
-
         // MoonSharp takes any UnityEngine.* type for Unity itself: it would then print a loader error
         // and let `print` write nowhere. Quiet that first start and use the plain platform instead.
         static LuaEnv()
@@ -25,11 +23,6 @@ namespace XLua
             finally { Console.SetOut(output); }
             Script.GlobalOptions.Platform = new StandardPlatformAccessor();
             Script.DefaultOptions.ScriptLoader = new FileSystemScriptLoader();
-        }
-
-        public LuaEnv()
-        {
-            Global = new LuaTable(m_script.Globals);
         }
 
         /// <summary>Runs a chunk and returns what it returns, one element a value.</summary>
@@ -43,17 +36,12 @@ namespace XLua
             return new[] { LuaTable.ToPlain(result) };
         }
 
-        public LuaTable NewTable()
-        {
-            return new LuaTable(new Table(m_script));
-        }
-
         public void Dispose()
         {
         }
     }
 
-    /// <summary>A Lua table, read by key or pair by pair.</summary>
+    /// <summary>A Lua table, read pair by pair.</summary>
     public class LuaTable
     {
         readonly Table m_table;
@@ -61,13 +49,6 @@ namespace XLua
         internal LuaTable(Table table)
         {
             m_table = table;
-        }
-
-        public TValue Get<TKey, TValue>(TKey key)
-        {
-            TValue value;
-            As(ToPlain(m_table.Get(DynValue.FromObject(m_table.OwnerScript, key))), out value);
-            return value;
         }
 
         /// <summary>Calls the action for each pair whose key and value are of the asked types.</summary>
