@@ -39,8 +39,8 @@ public class ChestCheck : ScoreCheck
         TriggerBox.enabled = true;
         BloomAni.Stop();
         Box.SetActive(true);
-        BoxAni.SetActive(true);
-        BoxCoin.SetActive(true);
+        BoxAni.SetActive(false);
+        BoxCoin.SetActive(false);
         // Sampling frame 0 puts the bloom animation back at its first pose after Stop.
         BloomAni.clip.SampleAnimation(BloomAni.gameObject, 0);
 

@@ -41,7 +41,7 @@ public class CollectionGroundCheck :ScoreCheck
                 // so each pickup scores at most once.
                 if (!check.IsFinish)
                 {
-                    RouteCar.ReceiveScore(check.Score, check.CheckName.NowName, true, ModelIndex);
+                    RouteCar.ReceiveScore(check.Score, check.CheckName != null ? check.CheckName.NowName : string.Empty, true, ModelIndex);
 
                 }
                 check.SetFinish();

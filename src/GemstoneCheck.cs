@@ -68,12 +68,12 @@ public class GemstoneCheck : ScoreCheck
                 m_IsFinish = true;
 
                 HideenActionMeshRender();
-                RouteCar.ReceiveScore(Score, CheckName.NowName, true, ModelIndex);
+                RouteCar.ReceiveScore(Score, CheckName != null ? CheckName.NowName : string.Empty, true, ModelIndex);
             }
             else{
                 // While the group is unfinished each entry records a fail and the check stays
                 // open, so a later entry can still pass.
-                RouteCar.ReceiveScore(Score, CheckName.NowName, false, ModelIndex);
+                RouteCar.ReceiveScore(Score, CheckName != null ? CheckName.NowName : string.Empty, false, ModelIndex);
             }
 			
  	    }

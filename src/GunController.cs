@@ -90,6 +90,7 @@ public class GunController : MonoBehaviour
             // Only the texture made by GunCameraTex is released; a texture passed in from outside
             // is left to its owner.
             m_RenderTex.Release();
+            Destroy(m_RenderTex);
             m_RenderTex=null;
         }
         GunCamera.enabled = false;

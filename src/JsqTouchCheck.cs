@@ -179,7 +179,7 @@ public class JsqTouchCheck : ScoreCheck
             }
 
             Util.StopTask(m_NowCoroutine);
-            DOTween.Kill(666);
+            Util.KillTweener(nowTw);
             m_IsFinish = true;
 
             HideenActionMeshRender();

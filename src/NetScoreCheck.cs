@@ -53,7 +53,7 @@ public class NetScoreCheck : ScoreCheck
                 m_FinishAction.Exe();
             }
             // Always scored as a pass; failures never reach this method.
-            RouteCar.ReceiveScore(Score, CheckName.NowName,true, ModelIndex);
+            RouteCar.ReceiveScore(Score, CheckName != null ? CheckName.NowName : string.Empty,true, ModelIndex);
         }
       
         

@@ -129,7 +129,10 @@ public class RouteCar : MonoBehaviour
     /// </summary>
     public void ShowTip()
     {
-        HotTip.SetActive(false);
+        if (HotTip != null)
+        {
+            HotTip.SetActive(false);
+        }
         if (_ShowTipCu != null)
         {
             StopCoroutine(_ShowTipCu);
@@ -295,6 +298,7 @@ public class RouteCar : MonoBehaviour
         if (m_RenderTex != null)
         {
             m_RenderTex.Release();
+            Destroy(m_RenderTex);
             m_RenderTex = null;
         }
 
@@ -868,5 +872,6 @@ public class RouteCar : MonoBehaviour
         {
             HotTip.SetActive(false);
         }
+        Destroy(m_RenderTex);
     }
 }

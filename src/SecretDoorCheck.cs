@@ -55,7 +55,7 @@ public class SecretDoorCheck : ScoreCheck
                 RightNum++;
                 if (RightNum == RightSecretObjs.Length)
                 {
-                    RouteCar.ReceiveScore(Score, CheckName.NowName, true,ModelIndex);
+                    RouteCar.ReceiveScore(Score, CheckName != null ? CheckName.NowName : string.Empty, true,ModelIndex);
                     for (int i = 0; i < ObstacleColliders.Length; i++)
                     {
                         // Disabling the obstacles is what opens the way once the whole order is
@@ -77,14 +77,14 @@ public class SecretDoorCheck : ScoreCheck
                 // return early and this branch is not reached from there.
                 if (RightNum > RightSecretObjs.Length)
                 {
-                    RouteCar.ReceiveScore(0, CheckName.NowName, false,ModelIndex);
+                    RouteCar.ReceiveScore(0, CheckName != null ? CheckName.NowName : string.Empty, false,ModelIndex);
                     Clear();
                     return;
                 }
             }
             else
             {
-                RouteCar.ReceiveScore(0, CheckName.NowName, false, ModelIndex);
+                RouteCar.ReceiveScore(0, CheckName != null ? CheckName.NowName : string.Empty, false, ModelIndex);
                 Clear();
                 return;
             }

@@ -29,9 +29,9 @@ public class SpeedModularScoreCheck : ScoreCheck
                 ShowCheck.enabled = true;
             }
             var wheelStute = RouteCar.GetWheelData();
-            // Average of the first two wheel readings; GetWheelData must return at least two
-            // values.
-            var roadSpeed = (wheelStute[0] + wheelStute[1]) / 2;
+            // Average of the first two wheel readings times SpeedScale, as on exit; GetWheelData
+            // must return at least two values.
+            var roadSpeed = (wheelStute[0] + wheelStute[1]) / 2 * SpeedScale;
             if(CheckType == 1)
             {
                 if (roadSpeed < Speed)
@@ -66,8 +66,7 @@ public class SpeedModularScoreCheck : ScoreCheck
             }
             CheckName.SetShowText(false);
             var wheelStute = RouteCar.GetWheelData();
-            // Only the exit reading is multiplied by SpeedScale, e.g. wheels 3 and 5 give 4 on
-            // entry and 8 on exit with scale 2.
+            // Scaled as on entry, e.g. wheels 3 and 5 give 8 with scale 2.
             var roadSpeed = (wheelStute[0] + wheelStute[1]) / 2 * SpeedScale;
             if (m_IsEnter)
             {

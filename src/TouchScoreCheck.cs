@@ -59,7 +59,7 @@ public class TouchScoreCheck : ScoreCheck
                 ParentScoreCheck.ChildFinish();
             }
             HideenActionMeshRender();
-            RouteCar.ReceiveScore(Score, CheckName.NowName, true, ModelIndex);
+            RouteCar.ReceiveScore(Score, CheckName != null ? CheckName.NowName : string.Empty, true, ModelIndex);
         }
     }
 }

@@ -127,6 +127,7 @@ public class TrafficLightsCrossScoreCheck : ScoreCheck
             }
             m_IsEnter = false;
             m_IsFinish = true;
+            HideenActionMeshRender();
         }
     }
 }

@@ -42,7 +42,7 @@ public class TransferGateCheck : ScoreCheck
                 CheckName.SetShowText(false);
             }
 
-            RouteCar.ReceiveScore(Score, CheckName.NowName, true, ModelIndex);  // 可直接取得成绩的方法
+            RouteCar.ReceiveScore(Score, CheckName != null ? CheckName.NowName : string.Empty, true, ModelIndex);  // 可直接取得成绩的方法
             if (m_FinishAction != null)
             {
                 m_FinishAction.Exe();

@@ -398,7 +398,7 @@ public class UAVController : MonoBehaviour
         forwardAndBackForce = forwardbackF;
         upAndDownForce = updownF;
         UavBoxCollider.center = new Vector3(0.06f, 0.43f, 0);
-        UavBoxCollider.size = new Vector3(2.75f, 0.55f, 2.27f);
+        UavBoxCollider.size = new Vector3(2.27f, 0.55f, 2.75f);
         PlayUavAni("fly");
     }
 
@@ -575,6 +575,7 @@ public class UAVController : MonoBehaviour
         if(m_RenderTex != null)
         {
             m_RenderTex.Release();
+            Destroy(m_RenderTex);
             m_RenderTex = null;
         }
 

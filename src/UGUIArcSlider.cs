@@ -165,6 +165,7 @@ public class UGUIArcSlider : MonoBehaviour, IPointerEnterHandler, IPointerDownHa
 
     public void OnPointerEnter(PointerEventData eventData)
     {
+        StopCoroutine("TrackPointer");
         StartCoroutine("TrackPointer");
     }
     public void OnPointerExit(PointerEventData eventData)

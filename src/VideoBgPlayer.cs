@@ -6,12 +6,14 @@ public class VideoBgPlayer : MonoBehaviour
 {
     public VideoPlayer Player;
     public RawImage ShowRawImage;
+    private RenderTexture m_Render;
 
     // Start is called before the first frame update
     void Start()
     {
         // One fixed 1920x1080 texture is shared by the player's output and the RawImage.
         var render = new RenderTexture(1920, 1080, 24, RenderTextureFormat.ARGB32);
+        m_Render = render;
         ShowRawImage.texture = render;
         Player.targetTexture = render;
         Player.isLooping = true;
@@ -22,5 +24,14 @@ public class VideoBgPlayer : MonoBehaviour
     void Update()
     {
 
+    }
+
+    void OnDestroy()
+    {
+        if (m_Render != null)
+        {
+            m_Render.Release();
+            Destroy(m_Render);
+        }
     }
 }

@@ -271,6 +271,7 @@ public class VideoPlayerManager:MonoBehaviour
         {
             ThumbImage.enabled = true;
         }
+        isReady=false;
         m_IsPause = false;
         PlayImg.enabled=m_IsPause;
         PauseImg.enabled=!m_IsPause;
@@ -418,6 +419,7 @@ public class VideoPlayerManager:MonoBehaviour
         if(VideoRender!=null)
         {
             VideoRender.Release();
+            Destroy(VideoRender);
         }
     }
 }

@@ -30,6 +30,11 @@ public class WebStream : MonoBehaviour
     public void StartRecord()
     {
         m_startrecord = true;
+        if (webRequest != null)
+        {
+            webRequest.Abort();
+            webRequest.Dispose();
+        }
         System.GC.Collect();
         // Process-wide limit on concurrent .NET connections per host.
         ServicePointManager.DefaultConnectionLimit = 50;
@@ -47,7 +52,7 @@ public class WebStream : MonoBehaviour
     public void CloseRecord()
     {
         m_startrecord = false;
-        UnityWebRequest.Delete(url);
+        UnityWebRequest.Delete(url).Dispose();
         if (webRequest != null)
         {
             // Abort before Dispose ends the download; nulling makes a repeated CloseRecord do

@@ -24,13 +24,20 @@ public class WinRegistry : MonoBehaviour
             // GetHash to find them.
             string _key = GamePlayerPrefs.GetHash(key);
             string _value = GamePlayerPrefs.Encrypt(value);
-            this.softKey(true).SetValue(_key, _value);
+            using (RegistryKey regKey = this.softKey(true))
+            {
+                regKey.SetValue(_key, _value);
+            }
         }
 
         public string GetStringValue(string key)
         {
             string _key = GamePlayerPrefs.GetHash(key);
-            string key_value = (string)softKey(false).GetValue(_key);
+            string key_value;
+            using (RegistryKey regKey = softKey(false))
+            {
+                key_value = (string)regKey.GetValue(_key);
+            }
             // Missing or empty entries return null without decrypting.
             if (string.IsNullOrEmpty(key_value))
             {

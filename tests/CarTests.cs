@@ -166,6 +166,8 @@ public class CarTests : SceneTest
         Assert.True(ani.isPlaying && car.HotTip.activeSelf);
         Engine.Run(1.1f);
         Assert.False(ani.isPlaying || car.HotTip.activeSelf);
+        car.HotTip = null;
+        car.ShowTip();
     }
 
     [Fact]

@@ -100,6 +100,25 @@ public class CheckpointTests : SceneTest
     }
 
     [Fact]
+    public void ChecksWithoutANameLabelStillFinishAndScore()
+    {
+        var n = Check<NetScoreCheck>("n", 0);
+        n.ChildCount = 1;
+        var t = Check<TouchScoreCheck>("t", 5);
+        t.ParentScoreCheck = n;
+        var g = Check<GemstoneCheck>("g", 10);
+        g.OtherScoreGroup = new ScoreCheck[] { t };
+        var gate = Check<TransferGateCheck>("gate", 15);
+        gate.TransferKeyScoreCheck = t;
+        n.CheckName = t.CheckName = g.CheckName = gate.CheckName = null;
+        Pass(5);
+        Pass(10);
+        Pass(15);
+        Expect("+100", "+100", "+100", "+100");
+        Assert.True(n.IsFinish && g.IsFinish && gate.IsFinish);
+    }
+
+    [Fact]
     public void CollectionGroundScoresEachPickupThatLandsOnItOnce()
     {
         Check<CollectionGroundCheck>("ground", 0);
@@ -230,7 +249,7 @@ public class CheckpointTests : SceneTest
     }
 
     [Fact]
-    public void SpeedModularCheckScalesOnlyTheExitSpeed()
+    public void SpeedModularCheckJudgesEntryAndExitSpeedOnTheSameScale()
     {
         var s = Check<SpeedModularScoreCheck>("s", 0);
         s.Speed = 10;
@@ -239,7 +258,10 @@ public class CheckpointTests : SceneTest
         s.Reset();
         Drive(6);
         Pass(0);
-        Expect("s+100", "s-100");
+        s.Reset();
+        s.CheckType = 2;
+        Pass(0);
+        Expect("s+100", "s-100", "s+100");
     }
 
     [Fact]
@@ -345,7 +367,7 @@ public class CheckpointTests : SceneTest
         Engine.Step();
         Assert.True(!c.Box.activeSelf && c.BoxCoin.activeSelf && c.BloomAni.isPlaying && !c.TriggerBox.enabled);
         c.Reset();
-        Assert.True(c.Box.activeSelf && c.TriggerBox.enabled && !c.BloomAni.isPlaying);
+        Assert.True(c.Box.activeSelf && !c.BoxAni.activeSelf && !c.BoxCoin.activeSelf && c.TriggerBox.enabled && !c.BloomAni.isPlaying);
         Expect();
     }
 }

@@ -70,6 +70,16 @@ public class VideoTests : SceneTest
     }
 
     [Fact]
+    public void ASecondUrlShowsTheThumbnailAndSpinnerOnlyUntilItsFirstFrame()
+    {
+        var m = Playing(1);
+        m.PlayVideoWithURL(null, null, null, Url);
+        Assert.True(m.LoadingTr.gameObject.activeSelf && m.ThumbImage.enabled);
+        Engine.Run(0.5f);
+        Assert.False(m.LoadingTr.gameObject.activeSelf || m.ThumbImage.enabled);
+    }
+
+    [Fact]
     public void ThePauseButtonPauseAndPlayStopAndResumeTheVideoAndPlayStopRewinds()
     {
         var m = Playing(1);

@@ -85,6 +85,8 @@ public class WidgetTests : SceneTest
         var exits = new List<float>();
         s.SetCallBack(degrees.Add, null, exits.Add);
         Pointer(s, PointerAction.Enter);
+        Pointer(s, PointerAction.Exit);
+        Pointer(s, PointerAction.Enter);
         Input.mousePosition = V(0, 100);
         Engine.Run(0.1f);
         Pointer(s, PointerAction.Down);
@@ -93,6 +95,8 @@ public class WidgetTests : SceneTest
         Assert.Empty(degrees);
 
         Input.mousePosition = V(0, 100);
+        Engine.Step();
+        Assert.Single(degrees);
         Engine.Run(1f);
         Assert.Equal(50, degrees[0], 2);
         Assert.Equal(80, degrees.Last(), 2);

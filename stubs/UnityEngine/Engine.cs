@@ -422,9 +422,13 @@ namespace UnityEngine
             return r.Handle;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine which)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine which) => Stop(owner, r => r.Handle == which);
+
+        internal static void StopCoroutine(MonoBehaviour owner, string method) => Stop(owner, r => r.Handle.m_Method == method);
+
+        static void Stop(MonoBehaviour owner, Func<Routine, bool> which)
         {
-            foreach (var r in s_Routines.Where(r => r.Owner == owner && r.Handle == which).ToArray())
+            foreach (var r in s_Routines.Where(r => r.Owner == owner && which(r)).ToArray())
             {
                 s_Routines.Remove(r);
                 r.Handle.m_Done = true;
@@ -520,6 +524,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal bool m_Done;
+        internal string m_Method;
     }
 
     public sealed class WaitForSeconds : YieldInstruction

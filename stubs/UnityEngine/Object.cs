@@ -236,9 +236,13 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName)
         {
             MethodInfo m = Engine.FindMessage(GetType(), methodName, 0);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
+            Coroutine c = StartCoroutine((IEnumerator)m.Invoke(this, null));
+            c.m_Method = methodName;
+            return c;
         }
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine);
+        /// <summary>Stops every coroutine of this behaviour started by this method name.</summary>
+        public void StopCoroutine(string methodName) => Engine.StopCoroutine(this, methodName);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
