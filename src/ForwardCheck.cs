@@ -10,7 +10,7 @@ public class ForwardCheck : MonoBehaviour {
 	void Update () {
 		// The ray starts here but points along CarTr.forward. It only hits the modelname, light
 		// and pickup layers within Dis, and is refreshed every frame.
-		isHit = Physics.Raycast(transform.position, CarTr.forward, out hit, Dis, LayerMask.GetMask(new string[] { "modelname" }) | LayerMask.GetMask(new string[] { "light" }) | LayerMask.GetMask(new string[] { "pickup" }));
+		isHit = Physics.Raycast(transform.position, CarTr.forward, out hit, Dis, LayerMask.GetMask("modelname", "light", "pickup"));
 		Debug.DrawLine(transform.position, transform.position + CarTr.forward * Dis, Color.green);
 	}
 	public RaycastHit HitInfo {

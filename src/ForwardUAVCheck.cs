@@ -13,7 +13,7 @@ public class ForwardUAVCheck : MonoBehaviour
     {
         // The ray is cast along the drone camera's facing rather than this object's own, up to 15
         // units by default, against the same three layers.
-        isHit = Physics.Raycast(transform.position, UavCameraTr.forward, out hit, Dis, LayerMask.GetMask(new string[] { "modelname" }) | LayerMask.GetMask(new string[] { "light" }) | LayerMask.GetMask(new string[] { "pickup" }));
+        isHit = Physics.Raycast(transform.position, UavCameraTr.forward, out hit, Dis, LayerMask.GetMask("modelname", "light", "pickup"));
         Debug.DrawLine(transform.position, transform.position + UavCameraTr.forward * Dis, Color.green);
     }
     public RaycastHit HitInfo

@@ -77,7 +77,7 @@ public class JsqTouchCheck : ScoreCheck
         InitData();
 	}
 
-    private DG.Tweening.Tweener nowTw;
+    private Tweener nowTw;
     int startAngIndex = 0;
     public IEnumerator StartRouteAni(int index = 0)
     {
@@ -99,8 +99,8 @@ public class JsqTouchCheck : ScoreCheck
        
         // Step n tweens from 90(n-1) to 90n degrees, with the start clamped at 0. For example step
         // 0 stays at 0 and step 2 goes from 90 to 180.
-        float endXAngel = (int)System.Math.Floor(m_NowAngel + (90) * startAngIndex);
-        float startXAngel = (int)System.Math.Floor(m_NowAngel + (90) * (startAngIndex - 1));
+        float endXAngel = (int)System.Math.Floor(m_NowAngel + 90 * startAngIndex);
+        float startXAngel = (int)System.Math.Floor(m_NowAngel + 90 * (startAngIndex - 1));
 
         if (startXAngel < 0)
         {

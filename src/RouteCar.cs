@@ -719,9 +719,6 @@ public class RouteCar : MonoBehaviour
         m_PropellerBackPower = 0;
 
         m_PropellerAnglePower = 0;
-
-
-        m_PropellerAnglePower = 0;
         m_PropellerAngleDir = 1;
     }
 

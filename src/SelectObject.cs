@@ -116,7 +116,7 @@ public class SelectObject : MonoBehaviour {
             transform.position = new Vector3(dii.x, transform.position.y, dii.z);
 
             Ray ray = m_MainCamera.ScreenPointToRay(Input.mousePosition);
-            bool isCollider = Physics.Raycast(ray, out trackHit, 800, LayerMask.GetMask("checktrack") | LayerMask.GetMask("wall")); ;
+            bool isCollider = Physics.Raycast(ray, out trackHit, 800, LayerMask.GetMask("checktrack") | LayerMask.GetMask("wall"));
             if(isCollider) {
                 // Height snaps to the track or wall under the cursor only when it differs from the
                 // last snapped height by more than 0.1. m_lastHitPosY starts at 0.

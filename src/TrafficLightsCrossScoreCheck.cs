@@ -65,7 +65,6 @@ public class TrafficLightsCrossScoreCheck : ScoreCheck
             GreenObj.SetActive(false);
             // Restarts the cycle from red, which is also the starting state set in Start.
             m_StartTime = Time.realtimeSinceStartup;
-            dt = 0;
         }
     }
 

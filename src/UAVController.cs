@@ -163,7 +163,7 @@ public class UAVController : MonoBehaviour
             transform.position = new Vector3(dii.x, transform.position.y, dii.z);
 
             Ray ray = m_MainCamera.ScreenPointToRay(Input.mousePosition);
-            bool isCollider = Physics.Raycast(ray, out trackHit, 800, LayerMask.GetMask("checktrack") | LayerMask.GetMask("wall")); ;
+            bool isCollider = Physics.Raycast(ray, out trackHit, 800, LayerMask.GetMask("checktrack") | LayerMask.GetMask("wall"));
             if (isCollider)
             {
                 if (Mathf.Abs(m_lastHitPosY - trackHit.point.y) > 0.1f)

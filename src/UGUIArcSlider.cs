@@ -42,7 +42,7 @@ public class UGUIArcSlider : MonoBehaviour, IPointerEnterHandler, IPointerDownHa
     Action<float> exitCallback;
     Action delCallback;
 
-    UnityEngine.UI.GraphicRaycaster ray;
+    GraphicRaycaster ray;
 
     void Awake()
     {
@@ -52,7 +52,7 @@ public class UGUIArcSlider : MonoBehaviour, IPointerEnterHandler, IPointerDownHa
         // With secondAngle 250 this is about 0.694, the fill reached at the end of the arc;
         // TrackPointer divides by it to get the value back.
         rate = (secondAngle / 360);
-        ray = GetComponentInParent<UnityEngine.UI.GraphicRaycaster>();
+        ray = GetComponentInParent<GraphicRaycaster>();
         // The radius comes from where the handle sits at startup, so the prefab must place the
         // handle on the arc.
         circleRadius = Mathf.Sqrt(Mathf.Pow(handleButtonRtr.localPosition.x, 2) + Mathf.Pow(handleButtonRtr.localPosition.y, 2));
@@ -143,7 +143,6 @@ public class UGUIArcSlider : MonoBehaviour, IPointerEnterHandler, IPointerDownHa
             Mathf.Sin((-angle / Mathf.Rad2Deg) + 141.37167f) * circleRadius
             );
 
-        var secondtofirst = secondAngle - firstAngle;
         var nowanglesub = angle - firstAngle;
         // Example: angle 130 gives (130-10)/240 = 0.5, so fill is 0.5*250/360, about 0.347.
         var middleprecent = nowanglesub / (secondAngle - firstAngle);
@@ -218,7 +217,6 @@ public class UGUIArcSlider : MonoBehaviour, IPointerEnterHandler, IPointerDownHa
                             Mathf.Sin((-angle / Mathf.Rad2Deg) + 141.37167f) * circleRadius
                             );
 
-                        var a = secondAngle - firstAngle;
                         var b = angle - firstAngle;
                         var middleprecent = b / (secondAngle - firstAngle);
 

@@ -12,10 +12,9 @@ public class VideoBgPlayer : MonoBehaviour
     void Start()
     {
         // One fixed 1920x1080 texture is shared by the player's output and the RawImage.
-        var render = new RenderTexture(1920, 1080, 24, RenderTextureFormat.ARGB32);
-        m_Render = render;
-        ShowRawImage.texture = render;
-        Player.targetTexture = render;
+        m_Render = new RenderTexture(1920, 1080, 24, RenderTextureFormat.ARGB32);
+        ShowRawImage.texture = m_Render;
+        Player.targetTexture = m_Render;
         Player.isLooping = true;
         Player.Play();
     }

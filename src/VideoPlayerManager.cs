@@ -169,7 +169,7 @@ public class VideoPlayerManager:MonoBehaviour
         if(m_FrameCount>0)
         {
             ShowLoading();
-            Player.frame=(long)(int)(TimeSlider.value*m_FrameCount);
+            Player.frame=(int)(TimeSlider.value*m_FrameCount);
         }
         ShowOrHideSlider(null);
     }
@@ -192,7 +192,7 @@ public class VideoPlayerManager:MonoBehaviour
         if(m_FrameCount>0)
         {
             ShowLoading();
-            Player.frame=(long)(int)(time*m_FrameRatio);
+            Player.frame=(int)(time*m_FrameRatio);
             TimeSlider.value=Player.frame/(float)m_FrameCount;
         }
     }
@@ -325,7 +325,7 @@ public class VideoPlayerManager:MonoBehaviour
                 PlayStop();
             }else
             {
-                 TimeSlider.value=(float)frameIdx/(float)m_FrameCount;
+                 TimeSlider.value=(float)frameIdx/m_FrameCount;
             }
 
             if(m_PlayingAction!=null)
