@@ -18,7 +18,7 @@ public class BrowserManager : SingletonMono<BrowserManager>
     private Action m_FinishCallBack;
     private bool KeyListener;
     private float lastTime;
-    private List<Action> m_FrameActicos = new List<Action>();
+    private List<Action> m_FrameActions = new List<Action>();
     private bool m_CanCallNext=true;
     private void Start()
     {
@@ -90,22 +90,22 @@ public class BrowserManager : SingletonMono<BrowserManager>
 
         // Indexed loop, so an action added while the list runs also runs this frame; an action
         // added twice runs twice.
-        for (int i = 0; i < m_FrameActicos.Count; i++)
+        for (int i = 0; i < m_FrameActions.Count; i++)
         {
-            m_FrameActicos[i]();
+            m_FrameActions[i]();
         }
     }
 
     public void SetFrameAction(Action action)
     {
-        m_FrameActicos.Add(action);
+        m_FrameActions.Add(action);
     }
 
     public void ClearFrameAction()
     {
         // Clearing the actions also calls the page's stop function.
         NowBrowser.CallFunction("vbot_vm_stop");
-        m_FrameActicos.Clear();
+        m_FrameActions.Clear();
 
     }
 

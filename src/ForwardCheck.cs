@@ -21,11 +21,11 @@ public class ForwardCheck : MonoBehaviour {
 	public string HitName {
 		get {
 			if (Hit && hit.transform != null) {
-				var _scp = hit.transform.GetComponent<CheckName>();
-				if (_scp == null) {
+				var checkName = hit.transform.GetComponent<CheckName>();
+				if (checkName == null) {
 					return null;
 				}
-				return _scp.NowName;
+				return checkName.NowName;
 			}
 			else return null;
 		}

@@ -30,12 +30,12 @@ public class ForwardUAVCheck : MonoBehaviour
             // HitName is null on a miss, or when the hit object has no CheckName component.
             if (Hit && hit.transform != null)
             {
-                var _scp = hit.transform.GetComponent<CheckName>();
-                if (_scp == null)
+                var checkName = hit.transform.GetComponent<CheckName>();
+                if (checkName == null)
                 {
                     return null;
                 }
-                return _scp.NowName;
+                return checkName.NowName;
             }
             else return null;
         }

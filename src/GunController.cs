@@ -137,8 +137,8 @@ public class GunController : MonoBehaviour
             m_GunBulletNum = bulletNum;
             SingletonMono<ResourcesManager>.I.Load("prefab/UI/GameViewUI", "gunnumtext", (obj) =>
             {
-                GameObject Text = Instantiate(obj as GameObject);
-                GunBulletNumText = Text.GetComponent<Text>();
+                GameObject go = Instantiate(obj as GameObject);
+                GunBulletNumText = go.GetComponent<Text>();
                 GunBulletNumText.transform.SetParent(m_ShowTextRootTr);
                 GunBulletNumText.transform.localScale = Vector3.one;
                 GunBulletNumText.transform.SetAsFirstSibling();

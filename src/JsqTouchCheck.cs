@@ -22,7 +22,7 @@ public class JsqTouchCheck : ScoreCheck
     /// The gate turns in 90-degree steps every 3 seconds through four positions, A to D. Only
     /// position A counts as a pass.
     /// </summary>
-    private float m_NowAngel;
+    private float m_NowAngle;
 
     private Coroutine m_NowCoroutine;
 
@@ -40,7 +40,7 @@ public class JsqTouchCheck : ScoreCheck
     void InitData()
     {
         m_Success = false;
-        m_NowAngel = 0;
+        m_NowAngle = 0;
         if (m_NowCoroutine != null)
         {
             Util.StopTask(m_NowCoroutine);
@@ -99,19 +99,19 @@ public class JsqTouchCheck : ScoreCheck
        
         // Step n tweens from 90(n-1) to 90n degrees, with the start clamped at 0. For example step
         // 0 stays at 0 and step 2 goes from 90 to 180.
-        float endXAngel = (int)System.Math.Floor(m_NowAngel + 90 * startAngIndex);
-        float startXAngel = (int)System.Math.Floor(m_NowAngel + 90 * (startAngIndex - 1));
+        float endXAngle = (int)System.Math.Floor(m_NowAngle + 90 * startAngIndex);
+        float startXAngle = (int)System.Math.Floor(m_NowAngle + 90 * (startAngIndex - 1));
 
-        if (startXAngel < 0)
+        if (startXAngle < 0)
         {
-            startXAngel = 0;
+            startXAngle = 0;
         }
 
         // Index 0..3 maps to the suffixes A..D.
         CheckName.NowName = m_CheckName + "_" +  System.Convert.ToChar(index+65);
-        nowTw =  DOTween.To(() => startXAngel, x => startXAngel = x, endXAngel, 0.5f).OnUpdate(()=>
+        nowTw =  DOTween.To(() => startXAngle, x => startXAngle = x, endXAngle, 0.5f).OnUpdate(()=>
         {
-            m_CheckTr.transform.localEulerAngles = new Vector3(startXAngel, 0, 0);
+            m_CheckTr.transform.localEulerAngles = new Vector3(startXAngle, 0, 0);
         });
         
         yield return new WaitForSeconds(3);

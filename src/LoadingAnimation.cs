@@ -141,7 +141,7 @@ public class LoadingAnimation:MonoBehaviour
         m_TitleText.gameObject.SetActive(false);
     }
 
-    void ValueChang()
+    void ValueChange()
     {
 
     }

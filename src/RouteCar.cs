@@ -45,7 +45,7 @@ public class RouteCar : MonoBehaviour
     }
 
     private float m_LeftNowPower;
-    private float m_RigthNowPower;
+    private float m_RightNowPower;
     private float m_PropellerForwardPower;
     private float m_PropellerBackPower;
     private float m_PropellerUpPower;
@@ -181,7 +181,7 @@ public class RouteCar : MonoBehaviour
         m_Rd.useGravity = true;
         m_Rd.isKinematic = false;
         m_LeftNowPower = 0;
-        m_RigthNowPower = 0;
+        m_RightNowPower = 0;
         m_BuoyancyPower = 0;
         LeftWheelCollider.brakeTorque = 0;
         RightWheelCollider.brakeTorque = 0;
@@ -213,7 +213,7 @@ public class RouteCar : MonoBehaviour
         // Keeps only the heading, so the car stands level again after tipping.
         transform.localEulerAngles = new Vector3(0, transform.localEulerAngles.y, 0);
         m_LeftNowPower = 0;
-        m_RigthNowPower = 0;
+        m_RightNowPower = 0;
         m_BuoyancyPower = 0;
         RightWheelCollider.motorTorque = 0;
         LeftWheelCollider.motorTorque = 0;
@@ -359,7 +359,7 @@ public class RouteCar : MonoBehaviour
     public void AddCarPower(float left, float right)
     {
         m_LeftNowPower = left;
-        m_RigthNowPower = right;
+        m_RightNowPower = right;
     }
 
     public void AddCarLeftPower(float power)
@@ -369,7 +369,7 @@ public class RouteCar : MonoBehaviour
 
     public void AddCarRightPower(float power)
     {
-        m_RigthNowPower = power;
+        m_RightNowPower = power;
     }
 
     public void SetCarBuoyancyPower(float power)
@@ -845,7 +845,7 @@ public class RouteCar : MonoBehaviour
         {
             // With both wheel powers near zero, spin is cleared every step so the car does not
             // keep rotating.
-            if (Mathf.Abs(m_LeftNowPower) < 0.01f && Mathf.Abs(m_RigthNowPower) < 0.01f)
+            if (Mathf.Abs(m_LeftNowPower) < 0.01f && Mathf.Abs(m_RightNowPower) < 0.01f)
             {
                 NowRg.angularVelocity = Vector3.zero;
             }
@@ -853,7 +853,7 @@ public class RouteCar : MonoBehaviour
             // Wheel torque is applied only while running, so a paused or stopped car keeps its
             // last torque values.
             LeftWheelCollider.motorTorque = m_LeftNowPower;
-            RightWheelCollider.motorTorque = m_RigthNowPower;
+            RightWheelCollider.motorTorque = m_RightNowPower;
         }
     }
 

@@ -28,10 +28,10 @@ public class SpeedModularScoreCheck : ScoreCheck
             {
                 ShowCheck.enabled = true;
             }
-            var wheelStute = RouteCar.GetWheelData();
+            var speeds = RouteCar.GetWheelData();
             // Average of the first two wheel readings times SpeedScale, as on exit; GetWheelData
             // must return at least two values.
-            var roadSpeed = (wheelStute[0] + wheelStute[1]) / 2 * SpeedScale;
+            var roadSpeed = (speeds[0] + speeds[1]) / 2 * SpeedScale;
             if(CheckType == 1)
             {
                 if (roadSpeed < Speed)
@@ -65,9 +65,9 @@ public class SpeedModularScoreCheck : ScoreCheck
                 ShowCheck.enabled = false;
             }
             CheckName.SetShowText(false);
-            var wheelStute = RouteCar.GetWheelData();
+            var speeds = RouteCar.GetWheelData();
             // Scaled as on entry, e.g. wheels 3 and 5 give 8 with scale 2.
-            var roadSpeed = (wheelStute[0] + wheelStute[1]) / 2 * SpeedScale;
+            var roadSpeed = (speeds[0] + speeds[1]) / 2 * SpeedScale;
             if (m_IsEnter)
             {
                 if (CheckType == 1)

@@ -57,7 +57,7 @@ public class TenonCheck : ScoreCheck
         }
     }
 
-    void RestPos()
+    void ResetPos()
     {
         for (int i = 0; i < TenonChecks.Length; i++)
         {
@@ -72,6 +72,6 @@ public class TenonCheck : ScoreCheck
     public override void Reset(bool showCheck = false)
     {
         base.Reset(showCheck);
-        RestPos();
+        ResetPos();
     }
 }

@@ -24,21 +24,21 @@ public class TouchScoreCheck : ScoreCheck
         {
             return;
         }
-        var elc = new List<int>();
+        var layers = new List<int>();
         // CheckLayer may hold several layer names split by '|', for example "car|wheel".
         if (CheckLayer.IndexOf("|") > -1)
         {
-            var cs = CheckLayer.Split('|');
-            for (int i = 0; i < cs.Length; i++)
+            var layerNames = CheckLayer.Split('|');
+            for (int i = 0; i < layerNames.Length; i++)
             {
-                elc.Add(LayerMask.NameToLayer(cs[i]));
+                layers.Add(LayerMask.NameToLayer(layerNames[i]));
             }
         }
         else
         {
-            elc.Add(LayerMask.NameToLayer(CheckLayer));
+            layers.Add(LayerMask.NameToLayer(CheckLayer));
         }
-        if (elc.IndexOf(other.gameObject.layer) > -1)
+        if (layers.IndexOf(other.gameObject.layer) > -1)
         {
             if (ShowCheck != null)
             {

@@ -158,9 +158,9 @@ public class UAVController : MonoBehaviour
         {
             Vector3 screenPos = m_MainCamera.ScreenToViewportPoint(Input.mousePosition);
             Vector3 carScreenPos = m_MainCamera.WorldToViewportPoint(transform.position);
-            Vector3 dii = new Vector3(screenPos.x, screenPos.y, carScreenPos.z);
-            dii = m_MainCamera.ViewportToWorldPoint(dii);
-            transform.position = new Vector3(dii.x, transform.position.y, dii.z);
+            Vector3 targetPosition = new Vector3(screenPos.x, screenPos.y, carScreenPos.z);
+            targetPosition = m_MainCamera.ViewportToWorldPoint(targetPosition);
+            transform.position = new Vector3(targetPosition.x, transform.position.y, targetPosition.z);
 
             Ray ray = m_MainCamera.ScreenPointToRay(Input.mousePosition);
             bool isCollider = Physics.Raycast(ray, out trackHit, 800, LayerMask.GetMask("checktrack") | LayerMask.GetMask("wall"));
@@ -168,7 +168,7 @@ public class UAVController : MonoBehaviour
             {
                 if (Mathf.Abs(m_lastHitPosY - trackHit.point.y) > 0.1f)
                 {
-                    transform.position = new Vector3(dii.x, trackHit.point.y, dii.z);
+                    transform.position = new Vector3(targetPosition.x, trackHit.point.y, targetPosition.z);
                     m_lastHitPosY = trackHit.point.y;
                 }
             }

@@ -217,8 +217,8 @@ public class UGUIArcSlider : MonoBehaviour, IPointerEnterHandler, IPointerDownHa
                             Mathf.Sin((-angle / Mathf.Rad2Deg) + 141.37167f) * circleRadius
                             );
 
-                        var b = angle - firstAngle;
-                        var middleprecent = b / (secondAngle - firstAngle);
+                        var nowanglesub = angle - firstAngle;
+                        var middleprecent = nowanglesub / (secondAngle - firstAngle);
 
                         filledImage.fillAmount = (middleprecent * secondAngle) / 360f;
 

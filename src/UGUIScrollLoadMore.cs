@@ -20,7 +20,7 @@ public class UGUIScrollLoadMore : MonoBehaviour, IBeginDragHandler, IEndDragHand
     // Use this for initialization
     void Start()
     {
-        Scrollview.onValueChanged.AddListener(scorllViewValueChanged);
+        Scrollview.onValueChanged.AddListener(scrollViewValueChanged);
     }
 
     public void SetScrollEvent(Action loadMore, Action refresh)
@@ -44,7 +44,7 @@ public class UGUIScrollLoadMore : MonoBehaviour, IBeginDragHandler, IEndDragHand
         DragEnd = true;
     }
 
-    void scorllViewValueChanged(Vector2 delta)
+    void scrollViewValueChanged(Vector2 delta)
     {
         // Clearing DragEnd limits each release or scroll to one call, even while inertia keeps
         // moving the list.

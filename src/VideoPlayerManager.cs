@@ -265,7 +265,7 @@ public class VideoPlayerManager:MonoBehaviour
     /// </summary>
     /// <param name="loadFinishAction">设置视频已经准备就绪执行函数</param>
     /// <param name="url">需要播放的视频文件地址</param>
-    public void PlayVideoWithURL(Action<int> loadFinishAction,Action<int> playingAction,Action<string> errorAction,string url,bool isaotu=true)
+    public void PlayVideoWithURL(Action<int> loadFinishAction,Action<int> playingAction,Action<string> errorAction,string url,bool isAuto=true)
     {
         if(ThumbImage!=null)
         {

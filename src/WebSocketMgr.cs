@@ -47,12 +47,12 @@ public class WebSocketMgr : SingletonMono<WebSocketMgr>
     public void AddOnceEvent(string eventName, System.Action<Socket, Packet, object[]> callback)
     {
         // Once handlers are dropped after their first call; On handlers stay registered.
-        _mgr.Socket.Once(eventName, new SocketIOCallback((Socket, packet, objs) => callback(Socket, packet, objs)));
+        _mgr.Socket.Once(eventName, new SocketIOCallback((socket, packet, objs) => callback(socket, packet, objs)));
     }
 
     public void AddOnEvent(string eventName, System.Action<Socket, Packet, object[]> callback)
     {
-        _mgr.Socket.On(eventName, new SocketIOCallback((Socket, packet, objs) => callback(Socket, packet, objs)));
+        _mgr.Socket.On(eventName, new SocketIOCallback((socket, packet, objs) => callback(socket, packet, objs)));
     }
 
     /// <summary>
